@@ -1,0 +1,5 @@
+using System.Data.Common;
+
+namespace iAnywhere.Data.UltraLite
+{
+}

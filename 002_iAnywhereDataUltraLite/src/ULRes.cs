@@ -1,0 +1,5 @@
+using System.Resources;
+
+namespace iAnywhere.Data.UltraLite
+{
+}

@@ -1,0 +1,3 @@
+namespace iAnywhere.Data.UltraLite
+{
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Data;
+using System.Reflection;
+
+using iAnywhere.Data.UltraLite;
+
+namespace iAnywhere.VSPackage.UltraLite {
+	internal static class ULDataConvert {
+		private static Type type;
+		/// <summary>
+		/// The provider assembly is bound by its full strong name, so only that exact build is
+		/// loaded; a load or type lookup failure here makes every later use of this class throw.
+		/// </summary>
+		static ULDataConvert()
+		{
+			Assembly load = Assembly.Load( @"iAnywhere.Data.UltraLite, Version=16.0.0.1324, Culture=neutral, PublicKeyToken=ff11483eb5a8c1a5" );
+			type = load.GetType( @"iAnywhere.Data.UltraLite.ULDataConvert" );
+		}
+
+		/// <summary>
+		/// Static public members only; any exception thrown by the target arrives wrapped in
+		/// TargetInvocationException.
+		/// </summary>
+		private static Object InvokeMember( string methodName, Object[] args )
+		{
+			return type.InvokeMember( methodName, BindingFlags.InvokeMethod | BindingFlags.Static | BindingFlags.Public, null, null, args );
+		}
+
+		internal static DbType MapToDbType( iAnywhere.Data.UltraLite.ULDbType type )
+		{
+			string methodName = "MapToDbType";
+			Object[] args = { type };
+			return ( DbType ) InvokeMember( methodName, args );
+		}
+
+		internal static Type MapToDotNetType( iAnywhere.Data.UltraLite.ULDbType type )
+		{
+			string methodName = "MapToDotNetType";
+			Object[] args = { type };
+			return ( Type ) InvokeMember( methodName, args );
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace iAnywhere.MobiLink.Script
+{
+    /// <summary>
+    /// Callback to implement shutdown using a ServerContext.
+    /// </summary>
+    public delegate void ShutdownCallback( ServerContext sc );
+}
