@@ -140,10 +140,8 @@ namespace iAnywhere.Data.AsaClient.Setup
 			}
 			
 			if (_dte == null) {
-				// An unknown version gives a null type here, and CreateInstance then throws;
-				// Install catches that exception.
-				Type t = Type.GetTypeFromProgID(visualStudioVersion);
-				_dte = (DTE)Activator.CreateInstance(t);
+				// An unknown version throws here; Install catches that exception.
+				_dte = (DTE)Microsoft.VisualBasic.Interaction.CreateObject(visualStudioVersion, "");
 			}
 
 		}

@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using Xunit;
+
+// The programs share process-wide state (the registry, environment variables).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Backend.Tests
 {

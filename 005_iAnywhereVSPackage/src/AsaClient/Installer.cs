@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using System.Windows.Forms;
 using EnvDTE;
+using Process = System.Diagnostics.Process;
 
 namespace iAnywhere.VSPackage.AsaClient
 {
@@ -753,11 +754,13 @@ namespace iAnywhere.VSPackage.AsaClient
 
             if (_dte == null)
             {
-                Type    dteType = Type.GetTypeFromProgID(GetVisualStudioProgId());
-    
-                if (dteType != null)
+                try
                 {
-                    _dte = (EnvDTE.DTE)Activator.CreateInstance(dteType);
+                    _dte = (EnvDTE.DTE)Microsoft.VisualBasic.Interaction.CreateObject(GetVisualStudioProgId(), "");
+                }
+                catch (Exception)
+                {
+                    // the ProgID is not registered
                 }
             }
         }
