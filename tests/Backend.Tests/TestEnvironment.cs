@@ -10,6 +10,9 @@ namespace Backend.Tests
 	// Mono keeps the registry in files under MONO_REGISTRY_PATH; each test run gets its own.
 	static class TestEnvironment
 	{
+		// The database of the README, which .ci/run creates.
+		public const string ConnectionString = "UID=dba;PWD=sql;DBN=backend;Host=localhost";
+
 		static readonly string root = Path.Combine(Path.GetTempPath(), "backend-tests-" + Guid.NewGuid().ToString("N"));
 
 		public static void UsePrivateRegistry()
