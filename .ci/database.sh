@@ -2,7 +2,7 @@
 # Starts the local PostgreSQL cluster (Debian's postgresql package) and creates the role and the
 # database that the README's connection string names: UID=dba;PWD=sql;DBN=backend;Host=localhost.
 set -euo pipefail
-read -r version cluster status _ < <(pg_lsclusters -h | head -1)
+read -r version cluster _ status _ < <(pg_lsclusters -h | head -1)
 [ "$status" = online ] || pg_ctlcluster "$version" "$cluster" start
 psql_do() { su postgres -c "psql -qtAc \"$1\""; }
 [ "$(psql_do "select 1 from pg_roles where rolname = 'dba'")" = 1 ] || psql_do "create role dba login password 'sql'"
