@@ -100,7 +100,7 @@ namespace iAnywhere.Web.Security
             return param;
         }
 
-        internal int CallStoredProcedure(string procedureName, SAParameter[] parameters)
+        internal int CallStoredProcedure(string procedureName, params SAParameter[] parameters)
         {
             return CallStoredProcedure(procedureName, parameters, false);
         }
@@ -242,7 +242,7 @@ namespace iAnywhere.Web.Security
             }
         }
 
-        internal object[][] CallResultsSetStoredProcedure(string procedureName, SAParameter[] parameters)
+        internal object[][] CallResultsSetStoredProcedure(string procedureName, params SAParameter[] parameters)
         {
             SADataReader reader = null;
             try
@@ -296,7 +296,7 @@ namespace iAnywhere.Web.Security
             }
         }
 
-        internal DataType[] CallSingleColumnResultsStoredProcedure<DataType>(string procedureName, SAParameter[] parameters)
+        internal DataType[] CallSingleColumnResultsStoredProcedure<DataType>(string procedureName, params SAParameter[] parameters)
         {
             SADataReader reader = null;
             try

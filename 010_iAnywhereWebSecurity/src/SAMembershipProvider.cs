@@ -815,7 +815,7 @@ namespace iAnywhere.Web.Security {
                                      sa.NewParameter("@PasswordSalt",              SADbType.NVarChar, salt),
                                      sa.NewParameter("@CurrentTimeUtc",            SADbType.DateTime, DateTime.UtcNow),
                                      sa.NewParameter("@PasswordFormat",            SADbType.Integer,  passwordFormat),
-                                     sa.NewParameter("@PasswordAnswer",            SADbType.NVarChar, answer) });
+                                     sa.NewParameter("@PasswordAnswer",            SADbType.NVarChar, encodedPasswordAnswer) });
             return newPassword;
         }
 

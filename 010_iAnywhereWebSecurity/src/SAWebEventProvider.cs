@@ -202,7 +202,7 @@ namespace iAnywhere.Web.Security {
                                 lastNotificationUtc.ToString ("r", CultureInfo.InstalledUICulture)),
                             null,
                             WebEventCodes.WebEventProviderInformation,
-                            WebEventDetailCodes.SqlProviderEventsDropped);
+                            WebEventCodes.SqlProviderEventsDropped);
                         FillParameters(param, evt);
                         sa.CallStoredProcedure (INSERT_EVENT_PROCEDURE, param);
                     }
