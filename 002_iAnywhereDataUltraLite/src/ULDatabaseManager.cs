@@ -36,13 +36,13 @@ namespace iAnywhere.Data.UltraLite
                     // object.
                     if (!_locked && value != _runtimeType)
                     {
-                        if (value == ULRuntimeType.CLIENT_UL)
+                        if (value == ULRuntimeType.UL_ENGINE_CLIENT)
                         {
                             _native = new ULClientIface();
                         }
                         else // ULRuntimeType.STANDALONE_UL
                         {
-                            // Any value other than CLIENT_UL selects the standalone interface.
+                            // Any value other than UL_ENGINE_CLIENT selects the standalone interface.
                             _native = new ULStandAloneIface();
                         }
                         _runtimeType = value;

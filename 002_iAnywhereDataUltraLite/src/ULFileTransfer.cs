@@ -5,67 +5,6 @@ using System.Security;
 namespace iAnywhere.Data.UltraLite
 {
     /// <summary>
-    /// Supported transfer streams.
-    /// </summary>
-    public enum ULStreamType
-    {
-        /// <summary>
-        /// Supported on Windows like platforms natively.
-        /// </summary>
-        FILE = 0,
-        /// <summary>
-        /// Supported normally on handheld devices.
-        /// </summary>
-        TCPIP,
-        /// <summary>
-        /// Supported normally on handheld devices.
-        /// </summary>
-        TLS,
-    };
-
-    /// <summary>
-    /// Error codes for connection problems with UltraLite synchronization server other the HTTP protocol errors.
-    /// </summary>
-    public enum ULStreamErrorCode
-    {
-        /// <summary>
-        /// No errors.
-        /// </summary>
-        NONE = 0,
-        /// <summary>
-        /// Internal TCP stream error detected. To get more system detail check <see cref="ULFileTransfer.StreamErrorSystem"/> property.
-        /// </summary>
-        TCP_GENERAL = (0x0200 + 0x01),
-    };
-
-    /// <summary>
-    /// UltraLite synchronization server authentication status codes.
-    /// </summary>
-    public enum ULAuthStatusCode
-    {
-        /// <summary>
-        /// Unknown authentication status code. No HTTP authentication information has not been received from the server.
-        /// </summary>
-        UNKNOWN = 0,
-        /// <summary>
-        /// Authenticated.
-        /// </summary>
-        VALID = 1,
-        /// <summary>
-        /// Number of accounts exceeded. To get more details check <see cref="ULFileTransfer.AuthValue"/> property.
-        /// </summary>
-        EXCEEDED = 2,
-        /// <summary>
-        /// Authentication expired. To get more details check <see cref="ULFileTransfer.AuthValue"/> property.
-        /// </summary>
-        EXPIRED = 3,
-        /// <summary>
-        /// Unrecognized authentication parameters. To get more details check <see cref="ULFileTransfer.AuthValue"/> property.
-        /// </summary>
-        INVALID = 4,
-    };
-
-    /// <summary>
     /// This exposes UltraLite file transfer operations like download of an UltraLite database
     /// or an application specific table containing foreign key values for the current user.
     /// </summary>

@@ -54,6 +54,8 @@ namespace iAnywhere.Data.UltraLite
         string _password;
         string _encryptionKey;
         string _cacheSize;
+        string _schemaOnCE;
+        string _schemaOnDesktop;
 
         #endregion
 
@@ -116,6 +118,34 @@ namespace iAnywhere.Data.UltraLite
                 } else {
                     _databaseOnDesktop = value;
                 }
+            }
+        }
+
+        [System.ComponentModel.Category("Identifying the schema")]
+        [System.ComponentModel.Description( "Specifies the path and filename of the UltraLite schema on Windows CE." )]
+        [System.ComponentModel.DefaultValue(null)]
+            public string SchemaOnCE
+        {
+            get { return _schemaOnCE; }
+            set {
+                if( value != null ) {
+                    value = Check( value.Trim(), "SchemaOnCE" );
+                }
+                _schemaOnCE = ( value == null || value.Length == 0 ) ? null : value;
+            }
+        }
+
+        [System.ComponentModel.Category("Identifying the schema")]
+        [System.ComponentModel.Description( "Specifies the path and filename of the UltraLite schema on Windows desktop platforms." )]
+        [System.ComponentModel.DefaultValue(null)]
+            public string SchemaOnDesktop
+        {
+            get { return _schemaOnDesktop; }
+            set {
+                if( value != null ) {
+                    value = Check( value.Trim(), "SchemaOnDesktop" );
+                }
+                _schemaOnDesktop = ( value == null || value.Length == 0 ) ? null : value;
             }
         }
 
@@ -277,6 +307,12 @@ namespace iAnywhere.Data.UltraLite
             }
             if( _databaseOnDesktop != null ) {
                 sb.Append( ";nt_file=" ).Append( QuoteIfNeeded( _databaseOnDesktop ) );
+            }
+            if( _schemaOnCE != null ) {
+                sb.Append( ";ce_schema=" ).Append( QuoteIfNeeded( _schemaOnCE ) );
+            }
+            if( _schemaOnDesktop != null ) {
+                sb.Append( ";nt_schema=" ).Append( QuoteIfNeeded( _schemaOnDesktop ) );
             }
             if( _connectionName != null ) {
                 sb.Append( ";con=" ).Append( QuoteIfNeeded( _connectionName ) );
