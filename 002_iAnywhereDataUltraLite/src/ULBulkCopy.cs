@@ -377,7 +377,7 @@ namespace iAnywhere.Data.UltraLite {
 							// Each commit immediately starts a new transaction, so the next batch
 							// also runs inside one.
 							trans.Commit();
-							trans = _conn.BeginTransaction();
+							trans = i < source.Length - 1 ? _conn.BeginTransaction() : null;
 						}
 					}
 
