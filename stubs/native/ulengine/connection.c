@@ -232,6 +232,15 @@ static const char *cs_get_any(ul_connstr *cs, const char *const *keys)
 	return NULL;
 }
 
+void *connstr_parse(const char *text)
+{
+	ul_connstr *cs = calloc(1, sizeof *cs);
+	if (cs_parse(cs, text ? text : "")) { cs_free(cs); return NULL; }
+	return cs;
+}
+const char *connstr_get(void *cs, const char *key) { return cs ? cs_get(cs, key) : NULL; }
+void connstr_free(void *cs) { if (cs) cs_free(cs); }
+
 EXPORT void *ULNativeConnStringCreate(const wchar16 *connString, int *ecode)
 {
 	ul_connstr *cs = calloc(1, sizeof *cs);
@@ -537,7 +546,8 @@ static const char *const meta_sql =
 	"PRAGMA journal_mode=WAL;"
 	"CREATE TABLE IF NOT EXISTS ulmeta_options (name TEXT PRIMARY KEY COLLATE NOCASE, value TEXT);"
 	"CREATE TABLE IF NOT EXISTS ulmeta_users (name TEXT PRIMARY KEY COLLATE NOCASE, pwd TEXT);"
-	"CREATE TABLE IF NOT EXISTS ulmeta_publications (name TEXT PRIMARY KEY COLLATE NOCASE, tables TEXT);";
+	"CREATE TABLE IF NOT EXISTS ulmeta_publications (name TEXT PRIMARY KEY COLLATE NOCASE, tables TEXT);"
+	"CREATE TABLE IF NOT EXISTS ulmeta_changes (tbl TEXT COLLATE NOCASE, row INTEGER, op TEXT);";
 
 static int file_exists(const char *f) { return f && access(f, F_OK) == 0; }
 
@@ -679,6 +689,7 @@ static void conn_register(ul_conn *c)
 	sqlite3_busy_timeout(c->db, 10000);
 	sqlite3_exec(c->db, "PRAGMA foreign_keys=ON;", NULL, NULL, NULL);
 	sqlite3_exec(c->db, catalog_sql, NULL, NULL, NULL);
+	sync_track_tables(c);
 }
 
 void conn_retain(ul_conn *c)
@@ -777,6 +788,7 @@ EXPORT void ULNativeConnClose(ul_conn *c, int32_t *code, wchar16 *parms)
 	for (ul_conn **p = &g_open; *p; p = &(*p)->next_open)
 		if (*p == c) { *p = c->next_open; break; }
 	pthread_mutex_unlock(&g_lock);
+	notifications_conn_closed(c);
 	if (code) set_code(code, parms, SQLE_NOERROR, NULL);
 	conn_release(c);
 }

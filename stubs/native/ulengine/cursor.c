@@ -202,6 +202,7 @@ EXPORT BOOL32 ULNativePrepStmtExecuteStatement(ul_stmt *s)
 	if (writes) {
 		s->rows_affected = sqlite3_changes(c->db);
 		c->sqlcount++;
+		if (strncasecmp(s->sql, "create", 6) == 0 || strncasecmp(s->sql, "alter", 5) == 0) sync_track_tables(c);
 		const char *q = s->sql;
 		while (isspace((unsigned char)*q)) q++;
 		const char *into = strncasecmp(q, "insert", 6) == 0 ? strcasestr(q, "into") : NULL;
@@ -979,16 +980,20 @@ EXPORT BOOL32 ULNativeTableInsert(ul_rs *rs)
 	return 1;
 }
 
-static BOOL32 delete_all(ul_rs *rs)
+/* Truncating isn't a change to synchronize; deleting all rows is. */
+static BOOL32 delete_all(ul_rs *rs, int truncate)
 {
 	if (!table_only(rs)) return 0;
 	char *sql = sqlite3_mprintf("DELETE FROM \"%w\"", rs->table);
+	int stop = rs->conn->stop_sync_delete;
+	rs->conn->stop_sync_delete = stop || truncate;
 	int ok = conn_begin_write(rs->conn) && exec_bound(rs->conn, sql, NULL, NULL, 0, -1);
+	rs->conn->stop_sync_delete = stop;
 	sqlite3_free(sql);
 	if (ok) ok = rs_reload(rs);
 	rs->pos = -1;
 	return ok;
 }
 
-EXPORT BOOL32 ULNativeTableDeleteAllRows(ul_rs *rs) { return delete_all(rs); }
-EXPORT BOOL32 ULNativeTableTruncateTable(ul_rs *rs) { return delete_all(rs); }
+EXPORT BOOL32 ULNativeTableDeleteAllRows(ul_rs *rs) { return delete_all(rs, 0); }
+EXPORT BOOL32 ULNativeTableTruncateTable(ul_rs *rs) { return delete_all(rs, 1); }

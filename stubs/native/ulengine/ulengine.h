@@ -31,7 +31,9 @@ enum {
 	SQLE_FILE_NOT_DB = -1004, SQLE_USER_ALREADY_EXISTS = -1198,
 	SQLE_EVENT_NOTIFICATION_QUEUE_NOT_FOUND = -1263, SQLE_EVENT_OBJECT_ALREADY_EXISTS = -1265,
 	SQLE_EVENT_NOTIFICATION_QUEUE_TIMEOUT = -1266, SQLE_EVENT_PARAMETER_NOT_FOUND = -1267,
-	SQLE_EVENT_NOT_FOUND = -771, SQLE_MOBILINK_COMMUNICATIONS_ERROR = -1305
+	SQLE_EVENT_NOT_FOUND = -771, SQLE_MOBILINK_COMMUNICATIONS_ERROR = -1305, SQLE_INTERRUPTED = -299,
+	SQLE_SYNC_INFO_INVALID = -956, SQLE_PARTIAL_DOWNLOAD_NOT_FOUND = -1103,
+	SQLE_SYNCHRONIZATION_IN_PROGRESS = -1272
 };
 
 /* ULDbType codes. */
@@ -70,6 +72,11 @@ typedef struct ul_conn {
 	uint64_t last_identity;
 	pthread_mutex_t lock;
 	struct ul_conn *next_open; /* all open connections of the process */
+	/* synchronization */
+	int stop_sync_delete, syncing;
+	void *listener;
+	ul_datetime sync_time;
+	int sync_download_only, synced;
 } ul_conn;
 
 typedef struct {
@@ -157,6 +164,9 @@ int publication_has_table(const char *tables, const char *table);
 int conn_begin_write(ul_conn *c);
 const char *default_shown(const char *d);
 char *translate_sql(ul_conn *c, const char *sql, char **special);
+void *connstr_parse(const char *text);
+const char *connstr_get(void *cs, const char *key);
+void connstr_free(void *cs);
 char *w2u(const wchar16 *w);
 int u2w(const char *u, wchar16 *dst, int capacity);
 int u_wlen(const char *u);
@@ -189,6 +199,10 @@ ul_index *index_load(ul_conn *c, const char *table, const char *name);
 void index_free(ul_index *ix);
 void schema_free_cols(ul_schema *s);
 int table_exists(ul_conn *c, const char *table, char **realname);
+
+/* features.c */
+void sync_track_tables(ul_conn *c);
+void notifications_conn_closed(ul_conn *c);
 
 /* cursor.c */
 ul_rs *rs_open_table(ul_conn *c, const char *table, const char *index);
