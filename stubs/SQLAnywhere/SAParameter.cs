@@ -1,5 +1,6 @@
 // Part of the stand-in for the database client (see SAConnection.cs): parameters, typed by
-// SADbType. A value is coerced to the type's .NET type before it is sent, as the client does.
+// SADbType, or when none is set by the value's type. A value is coerced to the type's .NET type
+// before it is sent, as the client does; a null of no set type goes untyped.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +21,8 @@ namespace iAnywhere.Data.SQLAnywhere
 			SADbType = dbType;
 		}
 
-		public SADbType SADbType { get; set; } = SADbType.VarChar;
+		SADbType? saDbType;
+		public SADbType SADbType { get => saDbType ?? TypeOf(Value); set => saDbType = value; }
 		public override DbType DbType { get; set; } = DbType.String;
 		public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
 		public override bool IsNullable { get; set; }
@@ -30,13 +32,32 @@ namespace iAnywhere.Data.SQLAnywhere
 		public override bool SourceColumnNullMapping { get; set; }
 		public override DataRowVersion SourceVersion { get; set; } = DataRowVersion.Current;
 		public override object Value { get; set; }
-		public override void ResetDbType() { SADbType = SADbType.VarChar; }
+		public override void ResetDbType() { saDbType = null; }
+
+		static SADbType TypeOf(object value)
+		{
+			switch (Convert.GetTypeCode(value))
+			{
+				case TypeCode.Boolean: return SADbType.Bit;
+				case TypeCode.Byte: return SADbType.TinyInt;
+				case TypeCode.Int16: return SADbType.SmallInt;
+				case TypeCode.Int32: return SADbType.Integer;
+				case TypeCode.Int64: return SADbType.BigInt;
+				case TypeCode.Single: return SADbType.Real;
+				case TypeCode.Double: return SADbType.Double;
+				case TypeCode.Decimal: return SADbType.Decimal;
+				case TypeCode.DateTime: return SADbType.TimeStamp;
+				default: return value is byte[] ? SADbType.LongBinary : value is Guid ? SADbType.UniqueIdentifier : SADbType.VarChar;
+			}
+		}
 
 		// The server's type and the .NET type of each SADbType.
 		internal NpgsqlDbType ServerType
 		{
 			get
 			{
+				if (saDbType == null && (Value == null || Value is DBNull))
+					return NpgsqlDbType.Unknown;
 				switch (SADbType)
 				{
 					case SADbType.BigInt: case SADbType.UnsignedInt: case SADbType.UnsignedBigInt: return NpgsqlDbType.Bigint;

@@ -141,7 +141,7 @@ namespace iAnywhere.QAnywhere.Client
                   ((QATransactionalManager)parent).Rollback();
                 }
               }
-              else if ( parent.Mode == AcknowledgementMode.AUTO_ACKNOWLEDGE )
+              else if ( parent.Mode == AcknowledgementMode.IMPLICIT_ACKNOWLEDGEMENT )
               {
                 ((QAManager)parent).Acknowledge( msg );
               }

@@ -92,9 +92,44 @@ namespace iAnywhere.QAnywhere.Client
 
 
     /*
+     * Without an INI file the native manager takes its compiled defaults; the properties of a
+     * hash table are then set on it one by one.
+     */
+    public override QAManager CreateQAManager()
+    {
+      return CreateQAManager( (String)null );
+    }
+
+    public override QAManager CreateQAManager( System.Collections.Hashtable properties )
+    {
+      QAManager mgr = CreateQAManager();
+      foreach ( System.Collections.DictionaryEntry prop in properties )
+      {
+        mgr.SetProperty( (String)prop.Key, (String)prop.Value );
+      }
+      return mgr;
+    }
+
+    public override QATransactionalManager CreateQATransactionalManager()
+    {
+      return CreateQATransactionalManager( (String)null );
+    }
+
+    public override QATransactionalManager CreateQATransactionalManager( System.Collections.Hashtable properties )
+    {
+      QATransactionalManager mgr = CreateQATransactionalManager();
+      foreach ( System.Collections.DictionaryEntry prop in properties )
+      {
+        mgr.SetProperty( (String)prop.Key, (String)prop.Value );
+      }
+      return mgr;
+    }
+
+
+    /*
      * Returns the last error code.
      */
-    public override int LastError
+    public int LastError
     {
       get
       {
@@ -106,7 +141,7 @@ namespace iAnywhere.QAnywhere.Client
     /*
      * Returns the last error message.
      */
-    public override String LastErrorMessage
+    public String LastErrorMessage
     {
       get
       {

@@ -5,7 +5,7 @@ namespace iAnywhere.QAnywhere.Client
 	/// <summary>
 	/// QAnywhere message property types.
 	/// </summary>
-	public enum QAPropertyType
+	public enum PropertyType
 	{
       /// <summary>
       /// Boolean property type

@@ -14,4 +14,20 @@ namespace iAnywhere.QAnywhere.ClientImpl
     }
 
     delegate void ChangeListener(ChangeEvent evt);
+
+    /// <summary>
+    /// A change a repository makes: its type and the object or filter it was made with.
+    /// </summary>
+    class ChangeEvent
+    {
+        public ChangeEvent(ChangeEventType type, object source)
+        {
+            Type = type;
+            Source = source;
+        }
+
+        public ChangeEventType Type { get; private set; }
+
+        public object Source { get; private set; }
+    }
 }

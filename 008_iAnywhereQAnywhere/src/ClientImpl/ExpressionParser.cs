@@ -307,8 +307,8 @@ namespace iAnywhere.QAnywhere.ClientImpl
                     }
                     else if (next.Id == TokenTypeEnum.BETWEEN)
                     {
-                        Node min = ParseArithExpr();
-                        if (min == null)
+                        Node lower = ParseArithExpr();
+                        if (lower == null)
                         {
                             return null;
                         }
@@ -316,12 +316,12 @@ namespace iAnywhere.QAnywhere.ClientImpl
                         {
                             return null;
                         }
-                        Node max = ParseArithExpr();
-                        if (max == null)
+                        Node upper = ParseArithExpr();
+                        if (upper == null)
                         {
                             return null;
                         }
-                        left = new BetweenNode(left, min, max);
+                        left = new BetweenNode(left, lower, upper);
 
                         return new NotNode(left);
                     }
@@ -859,7 +859,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                                 SyntaxError(next);
                                 return null;
                             }
-                            node = new IdentifierNode(next.Value, IdentifierKind.StoreRefType);
+                            node = new IdentifierNode(next.Value, IdentifierKind.StoreIdentifier);
                         }
                         else if ("ias_message".Equals(idNode.Value.ToLower()))
                         {
@@ -870,7 +870,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                                 SyntaxError(next);
                                 return null;
                             }
-                            node = new IdentifierNode(next.Value, IdentifierKind.MessageRefType);
+                            node = new IdentifierNode(next.Value, IdentifierKind.MessageIdentifier);
                         }
 
 

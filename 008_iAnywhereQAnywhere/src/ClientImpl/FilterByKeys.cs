@@ -69,6 +69,9 @@ namespace iAnywhere.QAnywhere.ClientImpl
     this.condition=condition;
   }
 
+  public FilterByCondition(String condition, int totalParams) : this(condition, totalParams, null) {
+  }
+
   /// <summary>
   /// The caller must pass a totalParams that matches the number of placeholders in the new
   /// condition.

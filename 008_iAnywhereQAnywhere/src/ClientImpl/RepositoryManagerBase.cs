@@ -601,12 +601,12 @@ internal abstract class RepositoryManagerBase: QAManagerBase
 		/* if we send message to agent itself, there's no need to synch at all */
 		if (mdobj.Target == agentId)
 		{
-			mdobj.SyncStatus = (int) SynchronizationStatusCodes.SENT;
+			mdobj.SyncStatus = (int) MessageSyncStatusCodes.LOCAL;
 		}
 		/* if not send to self, set to READY_SEND */
 		else
 		{
-			mdobj.SyncStatus = (int) SynchronizationStatusCodes.READY_SEND;
+			mdobj.SyncStatus = (int) MessageSyncStatusCodes.UNKNOWN;
 		}
 
 		/* add creation of a new message delivery */
@@ -773,7 +773,8 @@ internal abstract class RepositoryManagerBase: QAManagerBase
 		lock (mgrLock)
 		{
 			CheckIsOpen();
-			return (new BrowseEnumerator(BrowseTypes.BROWSE_BY_QUEUE, address, this));
+			// The queue's messages are stored under its canonical address, as GetMessage looks them up.
+			return (new BrowseEnumerator(BrowseTypes.BROWSE_BY_QUEUE, Utility.ToCanonicalAddress(TransformAddress(address)), this));
 		}
 
 	}
@@ -849,7 +850,7 @@ internal abstract class RepositoryManagerBase: QAManagerBase
 					// READY_SEND, and REPOS_CHG is raised below so the background sync picks it
 					// up.
 					delivery.Target = delivery.Originator;
-					delivery.SyncStatus =(int) SynchronizationStatusCodes.READY_SEND;
+					delivery.SyncStatus =(int) MessageSyncStatusCodes.UNKNOWN;
 
 					msgRepos.UpdateDelivery(delivery, trans);
 					historyRepos.Add(delivery, trans);

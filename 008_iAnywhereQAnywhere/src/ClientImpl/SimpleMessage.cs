@@ -917,6 +917,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
             if (dest==null || dest.Length == 0) {
                 return -1;
             }
+            int chunkSize;
             do {
                 // Maps the absolute read position onto stored chunk rows: with split 1048576 and
                 // readIndex 1048580, the offset is 4 and the part number is 2, because chunk
@@ -925,7 +926,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                 int _partNumber  = (int)(readIndex / split) + 1;
                 // A single request never crosses a chunk boundary, so it asks for the smaller of
                 // what dest still has room for and what is left in the current chunk.
-                int chunkSize = (toread < ((int)split - _offset)) ? toread : ((int)split - _offset);
+                chunkSize = (toread < ((int)split - _offset)) ? toread : ((int)split - _offset);
                 byte[] temp = new byte[chunkSize];
 
                 try {

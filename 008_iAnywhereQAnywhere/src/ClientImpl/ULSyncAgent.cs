@@ -110,7 +110,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                     {
                         // Error -1266 is taken as "semaphore reset": the wait ended without a
                         // notification, and it is not a failure.
-                        if (e.NativeError == -1266)
+                        if ((int)e.NativeError == -1266)
                         {
                             pass = false; // semaphore reset
                         }
@@ -135,7 +135,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                             }
                             catch (ULException e)
                             {
-                                if (e.NativeError == -1266)
+                                if ((int)e.NativeError == -1266)
                                 {
                                     interrupted = false; // semaphore reset
                                     break;
@@ -179,7 +179,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                 }
                 catch (ULException e)
                 {
-                    if (e.NativeError == -1266)
+                    if ((int)e.NativeError == -1266)
                     {
                         pass = false; // semaphore reset
                     }
@@ -203,7 +203,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                         }
                         catch (ULException e)
                         {
-                            if (e.NativeError == -1266)
+                            if ((int)e.NativeError == -1266)
                             {
                                 interrupted = false; // semaphore reset
                                 break;

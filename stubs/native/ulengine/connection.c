@@ -356,7 +356,7 @@ static void fn_autoinc(sqlite3_context *ctx, int argc, sqlite3_value **argv)
 		lo = gid * part;
 		hi = lo + part;
 	}
-	char *sql = xprintf("SELECT max(\"%w\") FROM \"%w\" WHERE \"%w\" > %lld AND \"%w\" <= %lld", col, t, col, (long long)lo, col, (long long)hi);
+	char *sql = sqlite3_mprintf("SELECT max(\"%w\") FROM \"%w\" WHERE \"%w\" > %lld AND \"%w\" <= %lld", col, t, col, (long long)lo, col, (long long)hi);
 	sqlite3_stmt *st;
 	int64_t next = lo + 1;
 	if (sqlite3_prepare_v2(c->db, sql, -1, &st, NULL) == SQLITE_OK) {
@@ -434,9 +434,24 @@ static int read_name(const char *s, char *out, size_t size)
 	return p - s;
 }
 
+/* Whether owner.name (owner of length n) names a table or view under an owner, which the
+ * engine ignores: name is one of the database's tables and owner is no schema of SQLite's. */
+static int owned_table(ul_conn *c, const char *owner, size_t n, const char *name)
+{
+	if ((n == 4 && strncasecmp(owner, "main", 4) == 0) || (n == 4 && strncasecmp(owner, "temp", 4) == 0)) return 0;
+	size_t len = 0;
+	while (is_ident(name[len])) len++;
+	sqlite3_stmt *st;
+	if (sqlite3_prepare_v2(c->db, "SELECT 1 FROM sqlite_master WHERE type IN ('table', 'view') AND name = ?1 COLLATE NOCASE", -1, &st, NULL) != SQLITE_OK) return 0;
+	sqlite3_bind_text(st, 1, name, (int)len, SQLITE_TRANSIENT);
+	int found = sqlite3_step(st) == SQLITE_ROW;
+	sqlite3_finalize(st);
+	return found;
+}
+
 /* Rewrites what SQLite can't read: CURRENT TIMESTAMP/DATE/TIME, NEWID(), TOP n [START AT m],
- * DEFAULT [GLOBAL] AUTOINCREMENT in CREATE TABLE, and publications (returned in *special for
- * the engine to run). Quoted text stays as it is. */
+ * DEFAULT [GLOBAL] AUTOINCREMENT in CREATE TABLE, owners before table names, and publications
+ * (returned in *special for the engine to run). Quoted text stays as it is. */
 char *translate_sql(ul_conn *c, const char *sql, char **special)
 {
 	*special = NULL;
@@ -526,6 +541,13 @@ char *translate_sql(ul_conn *c, const char *sql, char **special)
 				p = q;
 				continue;
 			}
+		}
+		if (!create_table && is_ident(*p) && !isdigit((unsigned char)*p) && (p == sql || p[-1] != '.')) {
+			const char *q = p;
+			while (is_ident(*q)) q++;
+			if (*q == '.' && is_ident(q[1]) && owned_table(c, p, q - p, q + 1)) p = q + 1;
+			else { buf_put(&b, p, q - p); p = q; }
+			continue;
 		}
 		buf_put(&b, p, 1);
 		p++;

@@ -431,7 +431,7 @@ EXPORT BOOL32 ULNativeConnGetSyncResult(ul_conn *c, int16_t *authStatus, int64_t
 	return 1;
 }
 
-/* ---------- notification queues and events: process-wide, per database ---------- */
+/* ---------- notification queues and events: per connection, sent to every queue of the name in the database ---------- */
 
 typedef struct note { char *event, *params; struct note *next; } note;
 
@@ -444,7 +444,7 @@ typedef struct queue {
 	struct queue *next;
 } queue;
 
-typedef struct reg { char *file, *event, *object, *queue; struct reg *next; } reg;
+typedef struct reg { char *file, *event, *object, *queue; ul_conn *owner; struct reg *next; } reg;
 typedef struct evt { char *file, *name; struct evt *next; } evt;
 
 static pthread_mutex_t n_lock = PTHREAD_MUTEX_INITIALIZER;
@@ -457,7 +457,7 @@ static const char *const system_events[] = { "Commit", "SyncComplete", "TableMod
 static queue *find_queue(ul_conn *c, const char *name)
 {
 	for (queue *q = queues; q; q = q->next)
-		if (strcmp(q->file, c->file) == 0 && strcasecmp(q->name, name) == 0) return q;
+		if (q->owner == c && strcasecmp(q->name, name) == 0) return q;
 	return NULL;
 }
 
@@ -488,6 +488,17 @@ static void push(queue *q, const char *event, const char *params)
 	q->tail = n;
 }
 
+/* Drops the connection's registrations for the queue (all of them when queue is NULL); n_lock held. */
+static void drop_regs(ul_conn *c, const char *queue)
+{
+	for (reg **r = &regs; *r; ) {
+		if ((*r)->owner == c && (!queue || strcasecmp((*r)->queue, queue) == 0)) {
+			reg *gone = *r; *r = gone->next;
+			free(gone->file); free(gone->event); free(gone->object); free(gone->queue); free(gone);
+		} else r = &(*r)->next;
+	}
+}
+
 void notifications_conn_closed(ul_conn *c)
 {
 	pthread_mutex_lock(&n_lock);
@@ -496,6 +507,7 @@ void notifications_conn_closed(ul_conn *c)
 		if (q->owner == c) { *p = q->next; q->owner = NULL; q->cancels += q->waiters; if (!q->waiters) queue_free(q); }
 		else p = &q->next;
 	}
+	drop_regs(c, NULL);
 	pthread_cond_broadcast(&n_cv);
 	pthread_mutex_unlock(&n_lock);
 }
@@ -537,12 +549,7 @@ EXPORT BOOL32 ULNativeConnDestroyNotificationQueue(ul_conn *c, const wchar16 *qu
 			break;
 		}
 	}
-	for (reg **r = &regs; *r; ) {
-		if (ok && strcmp((*r)->file, c->file) == 0 && strcasecmp((*r)->queue, name) == 0) {
-			reg *gone = *r; *r = gone->next;
-			free(gone->file); free(gone->event); free(gone->object); free(gone->queue); free(gone);
-		} else r = &(*r)->next;
-	}
+	if (ok) drop_regs(c, name);
 	pthread_cond_broadcast(&n_cv);
 	pthread_mutex_unlock(&n_lock);
 	if (!ok) ul_fail(c, SQLE_EVENT_NOTIFICATION_QUEUE_NOT_FOUND, name, NULL);
@@ -580,12 +587,13 @@ EXPORT BOOL32 ULNativeConnRegisterForEvent(ul_conn *c, const wchar16 *eventName,
 	else if (regNotUnreg) {
 		reg *r = calloc(1, sizeof *r);
 		r->file = strdup(c->file); r->event = strdup(event); r->object = object && *object ? strdup(object) : NULL; r->queue = strdup(qname);
+		r->owner = c;
 		r->next = regs;
 		regs = r;
 	} else {
 		for (reg **p = &regs; *p; ) {
 			reg *r = *p;
-			if (strcmp(r->file, c->file) == 0 && strcasecmp(r->event, event) == 0 && strcasecmp(r->queue, qname) == 0
+			if (r->owner == c && strcasecmp(r->event, event) == 0 && strcasecmp(r->queue, qname) == 0
 					&& (!object || !*object || (r->object && strcasecmp(r->object, object) == 0))) {
 				*p = r->next;
 				free(r->file); free(r->event); free(r->object); free(r->queue); free(r);
@@ -622,7 +630,7 @@ EXPORT BOOL32 ULNativeConnTriggerEvent(ul_conn *c, const wchar16 *eventName, con
 	for (reg *r = regs; ok && r; r = r->next) {
 		if (strcmp(r->file, c->file) != 0 || strcasecmp(r->event, event) != 0) continue;
 		if (r->object && (!object || strcasecmp(r->object, object) != 0)) continue;
-		queue *q = find_queue(c, r->queue);
+		queue *q = find_queue(r->owner, r->queue);
 		if (q) { push(q, event, params); (*ret)++; }
 	}
 	pthread_cond_broadcast(&n_cv);
@@ -638,9 +646,9 @@ EXPORT BOOL32 ULNativeConnSendNotification(ul_conn *c, const wchar16 *queueName,
 	ul_ok(c);
 	char *qname = w2u(queueName), *event = w2u(eventName), *params = w2u(parameters);
 	pthread_mutex_lock(&n_lock);
-	queue *q = find_queue(c, qname);
-	if (q) push(q, event, params);
-	*ret = q != NULL;
+	*ret = 0;
+	for (queue *q = queues; q; q = q->next)
+		if (q->owner && strcmp(q->file, c->file) == 0 && strcasecmp(q->name, qname) == 0) { push(q, event, params); (*ret)++; }
 	pthread_cond_broadcast(&n_cv);
 	pthread_mutex_unlock(&n_lock);
 	free(qname); free(event); free(params);
@@ -662,7 +670,7 @@ EXPORT BOOL32 ULNativeConnGetNotification(ul_conn *c, const wchar16 *queueName, 
 	pthread_mutex_lock(&n_lock);
 	queue *q = find_queue(c, name);
 	int ok = 1;
-	if (!q || q->owner != c) ok = ul_fail(c, SQLE_EVENT_NOTIFICATION_QUEUE_NOT_FOUND, name, NULL);
+	if (!q) ok = ul_fail(c, SQLE_EVENT_NOTIFICATION_QUEUE_NOT_FOUND, name, NULL);
 	else {
 		q->waiters++;
 		int cancelled = 0, timeout = 0;
@@ -708,20 +716,21 @@ EXPORT BOOL32 ULNativeConnGetNotificationParameter(ul_conn *c, const wchar16 *qu
 	return ok;
 }
 
-/* Wakes the waits on the queue; they return no notification. */
+/* Wakes the waits on the database's queues of the name; they return no notification. */
 EXPORT BOOL32 ULNativeConnCancelGetNotification(ul_conn *c, const wchar16 *queueName, int32_t *ret)
 {
 	ul_ok(c);
 	char *name = w2u(queueName);
 	pthread_mutex_lock(&n_lock);
-	queue *q = find_queue(c, name);
-	*ret = q ? q->waiters : 0;
-	if (q) q->cancels += q->waiters;
+	int found = 0;
+	*ret = 0;
+	for (queue *q = queues; q; q = q->next)
+		if (q->owner && strcmp(q->file, c->file) == 0 && strcasecmp(q->name, name) == 0) { found = 1; *ret += q->waiters; q->cancels += q->waiters; }
 	pthread_cond_broadcast(&n_cv);
 	pthread_mutex_unlock(&n_lock);
-	if (!q) ul_fail(c, SQLE_EVENT_NOTIFICATION_QUEUE_NOT_FOUND, name, NULL);
+	if (!found) ul_fail(c, SQLE_EVENT_NOTIFICATION_QUEUE_NOT_FOUND, name, NULL);
 	free(name);
-	return q != NULL;
+	return found;
 }
 
 /* ---------- file transfer ---------- */

@@ -1,0 +1,45 @@
+using System;
+using System.Globalization;
+using System.Resources;
+
+// The message texts are the embedded resource iAnywhere.QAnywhere.Resources.Messages
+// (Resources/Messages.restext).
+namespace iAnywhere.QAnywhere.Resources
+{
+}
+
+namespace iAnywhere.QAnywhere
+{
+	internal enum ResID
+	{
+		ADDR_NULL, BINARY_NOT_SUPPORTED_FOR_LARGE, CACHE_CONNECT_ERROR, CACHE_CREATE_ERROR,
+		COMPRESS_DLL_FAILURE, COMPRESS_DLL_NOT_FOUND, EMPTY_SELECTOR, EOF, ERR_CLIENT, ERR_INV_CONFIG,
+		ERR_NO_CONFIG_FILE, ERR_SET_PROP, E_PARSER_ERROR, E_PARSER_UNEXPTOKEN, GLOBALPROPS_CACHE_CREATE_ERROR,
+		INTERNAL_MSG_ARG_NAME, INVALID_PARAM, INVALID_PARAM_VAL, INVALID_PROP, INVALID_PROP_NAME,
+		LOG_CANCEL_MSG, LOG_CLOSE, LOG_ERROR, LOG_OPEN, LOG_PROCESS_PARAM, LOG_PUT_MSG, LOG_RECEIVED_MSG,
+		LOG_START, LOG_STOP, MGR_ACK, MGR_ACK_MSG, MGR_ALREADY_OPEN, MGR_BROWSE_CONN, MGR_BROWSE_NOT_ALLOWED,
+		MGR_GET_INTERNAL, MGR_NOT_AN_EXPRESSION, MGR_RECOVER, MGR_SESSION_OPEN, MGR_THREAD_ERR,
+		MGR_TRANSACT_NOT_ALLOWED, MGR_TRANS_COMM, MGR_TRANS_ROLL, MGR_TRIGGER, MSGPROPS_CACHE_CREATE_ERROR,
+		MSG_CANCEL_LEGAL_ERR, MSG_CANCEL_SENT_ERR, MSG_GET_MESSAGE_ERROR, MSG_GET_PROP_ERR, MSG_INIT_ERROR,
+		MSG_IS_NULL, MSG_NOT_READABLE, MSG_NOT_WRITEABLE, MSG_NO_MORE_DATA, MSG_PUT_MESSAGE_ERROR,
+		MSG_QUEUE_DEPTH_ERROR, MSG_REOPEN_ERROR, MSG_SET_PROP_ERR, MSG_START_ERROR, MSG_STOP_ERROR,
+		MSG_STORE_NOT_STARTED, PROP_NAME_NOT_VALID, PROP_NAME_TOO_LONG, PROP_NULL, PROP_TYPE_MISMATCH,
+		SELECTOR_SYNTAX_ERROR, STORE_NOT_OPEN, SYNCSTAT_CACHE_CREATE_ERROR, TROUBLE_READ_MSG_REPOS,
+		TROUBLE_WRITING_MSG_REPOS, UNTERMINATED_STRING
+	}
+
+	/// <summary>
+	/// Looks up the client's messages by ResID and fills in their arguments.
+	/// </summary>
+	internal class ResMan
+	{
+		private static readonly ResourceManager messages =
+			new ResourceManager("iAnywhere.QAnywhere.Resources.Messages", typeof(ResMan).Assembly);
+
+		public static String GetString(ResID id, params object[] args)
+		{
+			String text = messages.GetString(id.ToString(), CultureInfo.CurrentUICulture);
+			return args.Length == 0 ? text : String.Format(text, args);
+		}
+	}
+}
