@@ -3,9 +3,11 @@
 -- selectors name under owner ml_qa_user_group, and the store's own rows: the sync-status row
 -- (its user is the store id "backend"), ias_StoreID and ias_MaxUploadSize (messages larger than
 -- that are put in parts). Load with: psql -f 008_iAnywhereQAnywhere/sql/store.sql
--- Columns carry the names of the store objects' properties (MsgId, Address, ...).
+-- Columns carry the names of the store objects' properties (MsgId, Address, ...). Property names
+-- and values compare ignoring case (citext), as selectors name properties in lower case.
 
 create schema if not exists ml_qa_user_group;
+create extension if not exists citext;
 
 create table if not exists ml_qa_user_group.ml_qa_repository_client (
   msgid varchar(128) primary key, props bytea, content bytea);
@@ -14,9 +16,9 @@ create table if not exists ml_qa_user_group.ml_qa_repository_content_client (
 create table if not exists ml_qa_user_group.ml_qa_repository_content_client_nosync (
   msgid varchar(128), seqno bigint, content bytea, primary key (msgid, seqno));
 create table if not exists ml_qa_user_group.ml_qa_repository_props_client (
-  msgid varchar(128), name varchar(128), value text, primary key (msgid, name));
+  msgid varchar(128), name citext, value citext, primary key (msgid, name));
 create table if not exists ml_qa_user_group.ml_qa_repository_props_client_nosync (
-  msgid varchar(128), name varchar(128), value text, primary key (msgid, name));
+  msgid varchar(128), name citext, value citext, primary key (msgid, name));
 create table if not exists ml_qa_user_group.ml_qa_delivery_client (
   seqno bigserial unique, msgid varchar(128), address varchar(255), target varchar(128),
   originator varchar(128), priority integer, expires timestamp, kind integer, contentsize bigint,
@@ -28,10 +30,10 @@ create table if not exists ml_qa_user_group.ml_qa_delivery_staging_client_nosync
 create table if not exists ml_qa_user_group.ml_qa_status_history_client_nosync (
   msgid varchar(128), address varchar(255), status integer, statustime timestamp, syncstatus integer);
 create table if not exists ml_qa_user_group.ml_qa_global_props_client (
-  client varchar(128), name varchar(128), modifiers integer, value text, last_modified timestamp,
+  client varchar(128), name citext, modifiers integer, value citext, last_modified timestamp,
   primary key (client, name));
 create table if not exists ml_qa_user_group.ml_qa_global_props_client_nosync (
-  client varchar(128), name varchar(128), modifiers integer, value text, last_modified timestamp,
+  client varchar(128), name citext, modifiers integer, value citext, last_modified timestamp,
   primary key (client, name));
 create table if not exists ml_qa_user_group.ml_qaagent_sync_status (
   ml_user varchar(128) primary key, sync_flag integer not null default 0);
@@ -74,16 +76,16 @@ end $$;
 create or replace procedure ml_qa_user_group.ml_qa_update_sync_status(flag integer) language sql as
   $$ update ml_qa_user_group.ml_qaagent_sync_status set sync_flag = sync_flag | flag $$;
 
-create or replace function ml_qa_user_group.ml_qa_get_msg_prop(id varchar, prop varchar) returns text language sql stable as
+create or replace function ml_qa_user_group.ml_qa_get_msg_prop(id varchar, prop citext) returns citext language sql stable as
   $$ select value from ml_qa_user_group.ml_qa_repository_props_client where msgid = id and name = prop $$;
-create or replace function ml_qa_user_group.ml_qa_get_prop(id varchar, prop varchar) returns text language sql stable as
+create or replace function ml_qa_user_group.ml_qa_get_prop(id varchar, prop citext) returns citext language sql stable as
   $$ select ml_qa_user_group.ml_qa_get_msg_prop(id, prop) $$;
 -- A store property: this client's ('c'), else the default ('d').
-create or replace function ml_qa_user_group.ml_qa_get_global_property(prop varchar) returns text language sql stable as
+create or replace function ml_qa_user_group.ml_qa_get_global_property(prop citext) returns citext language sql stable as
   $$ select value from ml_qa_user_group.ml_qa_global_props_client where name = prop and client in ('c', 'd') order by client limit 1 $$;
 -- Property p of object o is the store property "o.p".
-create or replace function ml_qa_user_group.ml_qa_get_object_prop(o varchar, p varchar) returns text language sql stable as
-  $$ select ml_qa_user_group.ml_qa_get_global_property(o || '.' || p) $$;
+create or replace function ml_qa_user_group.ml_qa_get_object_prop(o citext, p citext) returns citext language sql stable as
+  $$ select ml_qa_user_group.ml_qa_get_global_property(cast(o || '.' || p as citext)) $$;
 
 -- Property values are text; a selector compares them with numbers as numbers.
 create or replace function ml_qa_user_group.text_numeric_cmp(a text, b numeric) returns integer language sql immutable as

@@ -3,7 +3,8 @@
 -- sync-status row (its user is the store id "backend"), ias_StoreID, ias_MaxUploadSize and the
 -- progress counter of store property changes. A message's delivery is split between the synced
 -- delivery table and the staging table (its sync status and receiver). The application runs
--- these statements on a new database.
+-- these statements on a new database created with case=ignore (selectors name properties in
+-- lower case).
 create table ml_qa_repository_client (MsgId varchar(128) primary key, Props long binary, Content long binary);
 create table ml_qa_repository_content_client_nosync (MsgId varchar(128), SeqNo bigint, Content long binary, primary key (MsgId, SeqNo));
 create table ml_qa_repository_props_client_nosync (MsgId varchar(128), Name varchar(128), Value long varchar, primary key (MsgId, Name));

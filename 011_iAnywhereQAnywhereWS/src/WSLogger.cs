@@ -69,6 +69,10 @@ namespace iAnywhere.QAnywhere.WS
 				_writer.Flush();
 			}
 		}
+		public void  Log(System.String msg, int level)
+		{
+			Log(level, msg);
+		}
 		public void  Log(int level, System.String msg, System.Object obj)
 		{
 			if (_logLevel >= level)

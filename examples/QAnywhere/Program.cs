@@ -99,7 +99,7 @@ static class Program
 	// What the store's agent does for a new embedded store: the database and its tables and rows.
 	static void CreateUltraLiteStore(string connection, string script)
 	{
-		ULDatabaseManager.CreateDatabase(connection, "");
+		ULDatabaseManager.CreateDatabase(connection, "case=ignore");
 		using (ULConnection conn = new ULConnection(connection))
 		{
 			conn.Open();

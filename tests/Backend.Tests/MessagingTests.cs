@@ -24,7 +24,7 @@ namespace Backend.Tests
 			else
 			{
 				string cs = "DBF=" + Path.Combine(TestEnvironment.NewFolder(), "qa.udb");
-				ULDatabaseManager.CreateDatabase(cs, "");
+				ULDatabaseManager.CreateDatabase(cs, "case=ignore");
 				using (var conn = new ULConnection(cs))
 				{
 					conn.Open();

@@ -449,9 +449,12 @@ static int owned_table(ul_conn *c, const char *owner, size_t n, const char *name
 	return found;
 }
 
+static char *option_get(ul_conn *c, const char *name);
+
 /* Rewrites what SQLite can't read: CURRENT TIMESTAMP/DATE/TIME, NEWID(), TOP n [START AT m],
  * DEFAULT [GLOBAL] AUTOINCREMENT in CREATE TABLE, owners before table names, and publications
- * (returned in *special for the engine to run). Quoted text stays as it is. */
+ * (returned in *special for the engine to run). In a database created with case=ignore, the
+ * character columns of a new table compare ignoring case. Quoted text stays as it is. */
 char *translate_sql(ul_conn *c, const char *sql, char **special)
 {
 	*special = NULL;
@@ -463,11 +466,14 @@ char *translate_sql(ul_conn *c, const char *sql, char **special)
 	}
 	buf_t b = { 0 };
 	char table[256] = "", column[256] = "";
-	int create_table = 0, depth = 0, at_col_start = 0;
+	int create_table = 0, depth = 0, at_col_start = 0, char_col = 0, nocase = 0;
 	long long top = -1, start = 1;
 	int n = words_at(p, "create table");
 	if (n) {
 		create_table = 1;
+		char *cs = option_get(c, "case");
+		nocase = cs && strcasecmp(cs, "ignore") == 0;
+		free(cs);
 		buf_put(&b, p, n);
 		p += n;
 		const char *q = p;
@@ -494,9 +500,19 @@ char *translate_sql(ul_conn *c, const char *sql, char **special)
 			continue;
 		}
 		if (create_table) {
+			if ((*p == ')' && depth == 1) || (*p == ',' && depth == 1)) {
+				if (nocase && char_col) buf_puts(&b, " COLLATE NOCASE");
+				char_col = 0;
+			}
 			if (*p == '(') { depth++; if (depth == 1) at_col_start = 1; buf_put(&b, p, 1); p++; continue; }
 			if (*p == ')') { depth--; buf_put(&b, p, 1); p++; continue; }
 			if (*p == ',' && depth == 1) { at_col_start = 1; buf_put(&b, p, 1); p++; continue; }
+			if (depth == 1 && !at_col_start && is_ident(*p) && !is_ident(p[-1])) {
+				const char *q = p;
+				while (is_ident(*q)) q++;
+				for (const char *w = p; w + 4 <= q; w++)
+					if (strncasecmp(w, "char", 4) == 0 || strncasecmp(w, "text", 4) == 0) char_col = 1;
+			}
 			if (at_col_start && is_ident(*p)) {
 				char name[256];
 				int m = read_name(p, name, sizeof name);
