@@ -55,7 +55,7 @@ namespace iAnywhere.MobiLink
 
         //methods
 
-        public sealed override DownloadTableData[] GetDownloadTables()
+        public DownloadTableData[] GetDownloadTables()
         {
             lock (_call_lock_obj)
             {
@@ -63,7 +63,7 @@ namespace iAnywhere.MobiLink
             }
         }
 
-        public sealed override DownloadTableData GetDownloadTableByName(String table_name)
+        public DownloadTableData GetDownloadTableByName(String table_name)
         {
             lock (_call_lock_obj)
             {
