@@ -1,7 +1,9 @@
 namespace iAnywhere.VSPackage.UltraLite
 {
     using System;
+    using System.Globalization;
     using System.Reflection;
+    using System.Threading;
     using Microsoft.Win32;
 
     /// <summary>
@@ -30,6 +32,32 @@ namespace iAnywhere.VSPackage.UltraLite
             { "DataSourceInformation", "ULDataSourceInformation" },
             { "DataViewSupport", "ULDataViewSupport" }
         };
+
+        /// <summary>
+        /// Makes the thread's UI culture the product's language, as the "Language" value of
+        /// SOFTWARE\Sybase\SQL Anywhere\<major.minor> (current user first) names it: EN, ZH, FR, DE or JA.
+        /// </summary>
+        public static void CheckCultureChange()
+        {
+            Version version = Assembly.GetExecutingAssembly().GetName().Version;
+            string key = "SOFTWARE\\Sybase\\SQL Anywhere\\" + version.Major + "." + version.Minor;
+            foreach (RegistryKey root in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine })
+            {
+                using (RegistryKey product = root.OpenSubKey(key))
+                {
+                    string language = product == null ? null : product.GetValue("Language") as string;
+                    if (language == null)
+                        continue;
+                    string name = Array.IndexOf(new string[] { "ZH", "FR", "DE", "JA" }, language.ToUpperInvariant()) switch
+                    {
+                        0 => "zh-CHS", 1 => "fr", 2 => "de", 3 => "ja", _ => "en-US"
+                    };
+                    if (Thread.CurrentThread.CurrentUICulture.Name != name)
+                        Thread.CurrentThread.CurrentUICulture = new CultureInfo(name);
+                    return;
+                }
+            }
+        }
 
         private static void CreateRegistryKeys()
         {

@@ -24,7 +24,7 @@ namespace iAnywhere.VSPackage.UltraLite
 
 		public ULDataConnectionSupport() : base ( "iAnywhere.Data.UltraLite" ) 
 		{
-			ULDatabaseManager.RuntimeType = ULRuntimeType.AsaDotNetBinding;
+			ULDatabaseManager.RuntimeType = ULRuntimeType.STANDALONE_UL;
 		}
 
 		protected override DataSourceInformation CreateDataSourceInformation()

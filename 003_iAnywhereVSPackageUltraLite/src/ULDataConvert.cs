@@ -8,12 +8,12 @@ namespace iAnywhere.VSPackage.UltraLite {
 	internal static class ULDataConvert {
 		private static Type type;
 		/// <summary>
-		/// The provider assembly is bound by its full strong name, so only that exact build is
-		/// loaded; a load or type lookup failure here makes every later use of this class throw.
+		/// The provider's own ULDataConvert, in the provider assembly this one is built against; a
+		/// type lookup failure here makes every later use of this class throw.
 		/// </summary>
 		static ULDataConvert()
 		{
-			Assembly load = Assembly.Load( @"iAnywhere.Data.UltraLite, Version=16.0.0.1324, Culture=neutral, PublicKeyToken=ff11483eb5a8c1a5" );
+			Assembly load = typeof( ULConnection ).Assembly;
 			type = load.GetType( @"iAnywhere.Data.UltraLite.ULDataConvert" );
 		}
 

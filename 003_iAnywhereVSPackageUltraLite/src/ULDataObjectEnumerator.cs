@@ -149,7 +149,6 @@ namespace iAnywhere.VSPackage.UltraLite
                     case ULDbType.Char:
                     case ULDbType.Binary:
                     case ULDbType.VarChar:
-                    case ULDbType.VarBinary:
                         dataRow["ColumnSize"] = tableSchema.GetColumnSize(i);
                         break;
                 }

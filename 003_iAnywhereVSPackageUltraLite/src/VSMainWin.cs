@@ -22,7 +22,7 @@ namespace iAnywhere.VSPackage.UltraLite
 		/// <returns>The window handle.</returns>
 		public IntPtr Handle {
 			// Reads the main window handle on every access, so it follows the current main window.
-			get { return new IntPtr( _dte.MainWindow.HWnd ); }
+			get { return _dte.MainWindow.HWnd; }
 		}
 
 		public string Caption {
@@ -47,7 +47,7 @@ namespace iAnywhere.VSPackage.UltraLite
 		/// </summary>		
 		public static IWin32Window CreateInstance( EnvDTE.DTE dte ) {
 			// Lets callers that already hold a DTE skip the lookup.
-			return new VSMainWin( dte );
+			return new VSMainWin( (EnvDTE._DTE) dte );
 		}
 	}
 }

@@ -692,27 +692,31 @@ EXPORT BOOL32 ULNativeDBMgrValidateDatabase(const wchar16 *connParms, int32_t ho
 
 /* ---------- connections ---------- */
 
+/* Each view's body is a subquery that SQLite doesn't flatten (LIMIT -1): flattened into an ordered
+ * query that joins them several times, SQLite 3.40 loses its rows. */
 static const char *const catalog_sql =
-	"CREATE TEMP VIEW SYSTABLE AS SELECT rowid AS object_id, name AS table_name, 'base' AS table_type, 'normal' AS sync_type"
-	" FROM main.sqlite_schema WHERE type = 'table' AND name NOT LIKE 'sqlite\\_%' ESCAPE '\\' AND name NOT LIKE 'ulmeta\\_%' ESCAPE '\\';"
-	"CREATE TEMP VIEW SYSCOLUMN AS SELECT t.object_id AS table_id, c.cid + 1 AS object_id, c.name AS column_name,"
+	"CREATE TEMP VIEW SYSTABLE AS SELECT * FROM ( SELECT rowid AS object_id, name AS table_name, 'base' AS table_type, 'normal' AS sync_type"
+	" FROM main.sqlite_schema WHERE type = 'table' AND name NOT LIKE 'sqlite\\_%' ESCAPE '\\' AND name NOT LIKE 'ulmeta\\_%' ESCAPE '\\') LIMIT -1;"
+	"CREATE TEMP VIEW SYSCOLUMN AS SELECT * FROM ( SELECT t.object_id AS table_id, c.cid + 1 AS object_id, c.name AS column_name,"
 	" ul_default(c.dflt_value) AS \"default\", CASE WHEN c.\"notnull\" OR c.pk THEN 'N' ELSE 'Y' END AS nulls"
-	" FROM SYSTABLE t, pragma_table_info(t.table_name) c;"
-	"CREATE TEMP VIEW ulrowidpk AS SELECT t.object_id AS table_id, c.cid AS cid FROM SYSTABLE t, pragma_table_info(t.table_name) c"
-	" WHERE c.pk = 1 AND upper(c.type) = 'INTEGER' AND (SELECT count(*) FROM pragma_table_info(t.table_name) k WHERE k.pk > 0) = 1;"
-	"CREATE TEMP VIEW SYSINDEX AS"
+	" FROM SYSTABLE t, pragma_table_info(t.table_name) c) LIMIT -1;"
+	"CREATE TEMP VIEW ulrowidpk AS SELECT * FROM ( SELECT t.object_id AS table_id, c.cid AS cid FROM SYSTABLE t, pragma_table_info(t.table_name) c"
+	" WHERE c.pk = 1 AND upper(c.type) = 'INTEGER' AND (SELECT count(*) FROM pragma_table_info(t.table_name) k WHERE k.pk > 0) = 1) LIMIT -1;"
+	"CREATE TEMP VIEW SYSINDEX AS SELECT * FROM ("
 	" SELECT t.object_id AS table_id, i.seq + 1 AS object_id, CASE WHEN i.origin = 'pk' THEN 'primary' ELSE i.name END AS index_name,"
-	" CASE WHEN i.origin = 'pk' THEN 'primary' WHEN i.\"unique\" THEN 'unique' ELSE 'index' END AS type"
+	" CASE WHEN i.origin = 'pk' THEN 'primary' WHEN i.\"unique\" THEN 'unique' ELSE 'index' END AS type,"
+	" NULL AS primary_table_id, NULL AS primary_index_id"
 	" FROM SYSTABLE t, pragma_index_list(t.table_name) i"
-	" UNION ALL SELECT r.table_id, 0, 'primary', 'primary' FROM ulrowidpk r"
-	" UNION ALL SELECT t.object_id, 1000 + f.id, 'fk_' || f.\"table\" || '_' || f.id, 'foreign'"
-	" FROM SYSTABLE t, pragma_foreign_key_list(t.table_name) f WHERE f.seq = 0;"
-	"CREATE TEMP VIEW SYSIXCOL AS"
+	" UNION ALL SELECT r.table_id, 0, 'primary', 'primary', NULL, NULL FROM ulrowidpk r"
+	" UNION ALL SELECT t.object_id, 1000 + f.id, 'fk_' || f.\"table\" || '_' || f.id, 'foreign',"
+	" p.object_id, coalesce((SELECT k.seq + 1 FROM pragma_index_list(f.\"table\") k WHERE k.origin = 'pk'), 0)"
+	" FROM SYSTABLE t, pragma_foreign_key_list(t.table_name) f, SYSTABLE p WHERE f.seq = 0 AND p.table_name = f.\"table\" COLLATE NOCASE) LIMIT -1;"
+	"CREATE TEMP VIEW SYSIXCOL AS SELECT * FROM ("
 	" SELECT t.object_id AS table_id, i.seq + 1 AS index_id, x.cid + 1 AS column_id, CASE WHEN x.\"desc\" THEN 'D' ELSE 'A' END AS \"order\""
 	" FROM SYSTABLE t, pragma_index_list(t.table_name) i, pragma_index_xinfo(i.name) x WHERE x.key = 1"
 	" UNION ALL SELECT r.table_id, 0, r.cid + 1, 'A' FROM ulrowidpk r"
 	" UNION ALL SELECT t.object_id, 1000 + f.id, c.cid + 1, 'A'"
-	" FROM SYSTABLE t, pragma_foreign_key_list(t.table_name) f, pragma_table_info(t.table_name) c WHERE c.name = f.\"from\";";
+	" FROM SYSTABLE t, pragma_foreign_key_list(t.table_name) f, pragma_table_info(t.table_name) c WHERE c.name = f.\"from\") LIMIT -1;";
 
 static void conn_register(ul_conn *c)
 {

@@ -92,8 +92,8 @@ EXPORT BOOL32 ULNativePrepStmtPrepare(ul_conn *c, const wchar16 *sql, ul_stmt **
 	const char *table = s->has_rs ? single_table(&s->schema) : NULL;
 	const char *q = translated;
 	while (isspace((unsigned char)*q)) q++;
-	if (table && strncasecmp(q, "select", 6) == 0 && !has_word(q, "distinct") && !has_word(q, "group") && !has_word(q, "union")
-			&& !has_word(q, "intersect") && !has_word(q, "except")) {
+	if (table && strncasecmp(table, "sqlite_", 7) != 0 && strncasecmp(q, "select", 6) == 0 && !has_word(q, "distinct")
+			&& !has_word(q, "group") && !has_word(q, "union") && !has_word(q, "intersect") && !has_word(q, "except") && !has_word(q, "join")) {
 		char *withrowid = xprintf("SELECT _rowid_, %s", q + 6);
 		sqlite3_stmt *st2;
 		if (sqlite3_prepare_v2(c->db, withrowid, -1, &st2, NULL) == SQLITE_OK && st2) {
