@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace iAnywhere.VSPackage.UltraLite
 {
-	internal class EnvDTEUtility
+	public class EnvDTEUtility
 	{
 		/// <summary>
 		/// The automation object of the running IDE.

@@ -8,7 +8,7 @@ namespace iAnywhere.VSPackage.UltraLite
 	/// What the designers ask of the provider's components: a data adapter's commands, a
 	/// command's connection and whether it shows at design time.
 	/// </summary>
-	internal class Utility
+	public class Utility
 	{
 		private static readonly string[] s_adapterCommandNames = { "SelectCommand", "InsertCommand", "UpdateCommand", "DeleteCommand" };
 

@@ -115,6 +115,34 @@ namespace iAnywhere.Data.SQLAnywhere
 		public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) => Copy(GetString(ordinal).ToCharArray(), dataOffset, buffer, bufferOffset, length);
 		public override IEnumerator GetEnumerator() => new DbEnumerator(this);
 
+		// A row per column, with the columns an adapter's FillSchema reads: its name, ordinal, .NET
+		// type and type name; nothing is known of keys or base tables.
+		public override DataTable GetSchemaTable()
+		{
+			var table = new DataTable("SchemaTable");
+			foreach (string name in new[] { "ColumnName", "BaseColumnName", "BaseTableName", "BaseSchemaName", "BaseCatalogName", "DataTypeName" })
+				table.Columns.Add(name, typeof(string));
+			foreach (string name in new[] { "ColumnOrdinal", "ColumnSize", "NumericPrecision", "NumericScale", "ProviderType" })
+				table.Columns.Add(name, typeof(int));
+			table.Columns.Add("DataType", typeof(Type));
+			foreach (string name in new[] { "AllowDBNull", "IsKey", "IsUnique", "IsReadOnly", "IsRowVersion", "IsAutoIncrement", "IsLong", "IsAliased", "IsExpression", "IsHidden", "IsIdentity" })
+				table.Columns.Add(name, typeof(bool));
+			for (int i = 0; i < FieldCount; i++)
+			{
+				DataRow row = table.NewRow();
+				row["ColumnName"] = row["BaseColumnName"] = GetName(i);
+				row["DataTypeName"] = GetDataTypeName(i);
+				row["ColumnOrdinal"] = i;
+				row["ColumnSize"] = -1;
+				row["DataType"] = GetFieldType(i);
+				foreach (string flag in new[] { "IsKey", "IsUnique", "IsReadOnly", "IsRowVersion", "IsAutoIncrement", "IsLong", "IsAliased", "IsExpression", "IsHidden", "IsIdentity" })
+					row[flag] = false;
+				row["AllowDBNull"] = true;
+				table.Rows.Add(row);
+			}
+			return table;
+		}
+
 		// Copies a chunk of a long value; with no buffer, the value's whole length.
 		static long Copy<T>(T[] data, long offset, T[] buffer, int bufferOffset, int length)
 		{

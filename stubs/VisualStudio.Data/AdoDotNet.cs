@@ -142,6 +142,32 @@ namespace Microsoft.VisualStudio.Data.AdoDotNet
 		}
 	}
 
+	// The provider's registered classes, as the IDE asks for them by base type.
+	public class AdoDotNetProviderObjectFactory
+	{
+		public virtual object CreateObject(Type objectType) => null;
+	}
+
+	// What the IDE knows of an ADO.NET data source, joined to its connection.
+	public class AdoDotNetDataSourceInformation : DataSourceInformation
+	{
+		public AdoDotNetDataSourceInformation(DataConnection connection)
+		{
+			Connection = connection;
+		}
+
+		protected DataConnection Connection { get; }
+	}
+
+	// Maps a provider's native type names to the IDE's concepts.
+	public abstract class AdoDotNetObjectConceptMapper
+	{
+		public abstract object MapValuesToConcept(string typeName, string conceptName, object[] values);
+		protected abstract int GetProviderTypeFromNativeType(string nativeType);
+		protected abstract Type GetFrameworkTypeFromNativeType(string nativeType);
+		protected abstract DbType GetDbTypeFromNativeType(string nativeType);
+	}
+
 	public class AdoDotNetObjectIdentifierConverter : DataObjectIdentifierConverter
 	{
 		public AdoDotNetObjectIdentifierConverter(DataConnection connection)

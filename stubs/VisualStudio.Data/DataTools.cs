@@ -79,6 +79,21 @@ namespace Microsoft.VisualStudio.Data
 		public const string DefaultCatalog = "DefaultCatalog";
 		public const string IdentifierOpenQuote = "IdentifierOpenQuote";
 		public const string IdentifierCloseQuote = "IdentifierCloseQuote";
+		public const string SupportsAnsi92Sql = "SupportsAnsi92Sql";
+		public const string SupportsQuotedIdentifierParts = "SupportsQuotedIdentifierParts";
+		public const string ServerSeparator = "ServerSeparator";
+		public const string CatalogSupported = "CatalogSupported";
+		public const string CatalogSupportedInDml = "CatalogSupportedInDml";
+		public const string SchemaSupported = "SchemaSupported";
+		public const string SchemaSupportedInDml = "SchemaSupportedInDml";
+		public const string SchemaSeparator = "SchemaSeparator";
+		public const string ParameterPrefix = "ParameterPrefix";
+		public const string ParameterPrefixInName = "ParameterPrefixInName";
+		public const string SupportsCommandTimeout = "SupportsCommandTimeout";
+		public const string CommandDeriveParametersSupport = "CommandDeriveParametersSupport";
+		public const string CommandDeriveSchemaSupport = "CommandDeriveSchemaSupport";
+		public const string CommandExecuteSupport = "CommandExecuteSupport";
+		public const string CommandParameterSupport = "CommandParameterSupport";
 
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
@@ -109,8 +124,11 @@ namespace Microsoft.VisualStudio.Data
 
 		protected virtual DataSourceInformation CreateDataSourceInformation() => new DataSourceInformation();
 
+		protected virtual DataObjectIdentifierConverter CreateObjectIdentifierConverter() => new DataObjectIdentifierConverter();
+
 		protected virtual object GetServiceImpl(Type serviceType) =>
-			serviceType == typeof(DataSourceInformation) ? CreateDataSourceInformation() : null;
+			serviceType == typeof(DataSourceInformation) ? CreateDataSourceInformation()
+			: serviceType == typeof(DataObjectIdentifierConverter) ? CreateObjectIdentifierConverter() : (object)null;
 	}
 
 	// A connection as the IDE holds it: the provider's support, its services and its lock.
@@ -173,6 +191,51 @@ namespace Microsoft.VisualStudio.Data
 	public abstract class DataObjectEnumerator
 	{
 		public abstract DataReader EnumerateObjects(string typeName, object[] items, object[] restrictions, string sort, object[] parameters);
+	}
+
+	// A command of the IDE's menus: its group and id.
+	public class OleCommand
+	{
+		public OleCommand(Guid groupGuid, int commandId)
+		{
+			GroupGuid = groupGuid;
+			CommandId = commandId;
+		}
+
+		public Guid GroupGuid { get; }
+		public int CommandId { get; }
+	}
+
+	public class OleCommandStatus
+	{
+		public bool Supported { get; set; }
+		public bool Visible { get; set; }
+		public bool Enabled { get; set; }
+	}
+
+	public enum OleCommandTextType { None, Name, Status }
+
+	public enum OleCommandExecutionOption { DoDefault, PromptUser, DoNotPromptUser, ShowHelp }
+
+	// The explorer's nodes of a connection: which are selected and the objects they stand for.
+	public abstract class DataViewHierarchyAccessor
+	{
+		public abstract DataConnection Connection { get; }
+		public abstract IServiceProvider ServiceProvider { get; }
+		public abstract int[] GetSelectedItems();
+		public abstract object[] GetObjectIdentifier(int itemId);
+	}
+
+	// Handles the explorer's commands on a provider's nodes; without an override a command is not
+	// the provider's.
+	public class DataViewCommandHandler
+	{
+		public DataViewHierarchyAccessor DataViewHierarchyAccessor { get; set; }
+
+		public virtual OleCommandStatus GetCommandStatus(int[] itemIds, OleCommand command, OleCommandTextType textType, OleCommandStatus status) => status;
+
+		public virtual object ExecuteCommand(int itemId, OleCommand command, OleCommandExecutionOption executionOption, object arguments) =>
+			throw new NotSupportedException("command " + command.CommandId + " of " + command.GroupGuid);
 	}
 
 	// The provider's XML description, an embedded resource <name>.xml of its assembly.
