@@ -19,6 +19,18 @@ namespace UltraLiteAFLib
 		public virtual extern void OnModeChanged([In] bool designMode);
 		public virtual extern void Load([In] [MarshalAs(UnmanagedType.Interface)] ITypedStream Stream);
 		public virtual extern void Save([In] [MarshalAs(UnmanagedType.Interface)] ITypedStream Stream);
+		public virtual extern string AdditionalParms { [DispId(1)] get; [DispId(1)] set; }
+		public virtual extern string DatabaseOnDesktop { [DispId(2)] get; [DispId(2)] set; }
+		public virtual extern string DatabaseOnCE { [DispId(3)] get; [DispId(3)] set; }
+		public virtual extern string DatabaseOnPalm { [DispId(4)] get; [DispId(4)] set; }
+		public virtual extern string PalmCreatorID { [DispId(5)] get; [DispId(5)] set; }
+		public virtual extern string CacheSize { [DispId(6)] get; [DispId(6)] set; }
+		public virtual extern string ConnectionName { [DispId(7)] get; [DispId(7)] set; }
+		public virtual extern string EncryptionKey { [DispId(8)] get; [DispId(8)] set; }
+		public virtual extern string Password { [DispId(9)] get; [DispId(9)] set; }
+		public virtual extern string UserID { [DispId(10)] get; [DispId(10)] set; }
+		public virtual extern new string ToString { [DispId(11)] get; }
+		public virtual extern string DatabaseOnSymbian { [DispId(12)] get; [DispId(12)] set; }
 	}
 	/// <summary>
 	/// The Enum UnderlineStyleConstants.
@@ -284,31 +296,26 @@ namespace UltraLiteAFLib
 	/// The synchronization state changed. A client can use this event to monitor a synchronization.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void _IULSyncEvent_dispatch_OnStateChangeEventHandler([In] ULSyncState newState, [In] ULSyncState oldState);
 	/// <summary>
 	/// Sending and receiving of the publication network data has started on a new internal table.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void _IULSyncEvent_dispatch_OnTableChangeEventHandler([In] int newTableIndex, [In] int numTables);
 	/// <summary>
 	/// Trigger event for receiving data.
 	/// </summary>
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void _IULSyncEvent_dispatch_OnReceiveEventHandler([In] int nBytes, [In] int nInserts, [In] int nUpdates, [In] int nDeletes);
 	/// <summary>
 	/// Trigger event for sending data.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void _IULSyncEvent_dispatch_OnSendEventHandler([In] int nBytes, [In] int nInserts, [In] int nUpdates, [In] int nDeletes);
 	/// <summary>
 	/// This event is called when the synchronization requests that the client wait on a blocking io object, such as a socket or HotSync notification.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	public delegate void _IULSyncEvent_dispatch_OnWaitingEventHandler();
 	#region Double Hop Imports
 
@@ -329,7 +336,6 @@ namespace UltraLiteAFLib
 	/// <summary>
 	/// The transfer progress has changed.
 	/// </summary>
-	[TypeLibType(TypeLibTypeFlags.FHidden)]
 	[ComVisible(false)]
 	public delegate void _IULFileTransferEvent_dispatch_OnTransferProgressChangedEventHandler([In] int file_size, [In] int bytes_received, [In] int resumed_at_size);
 

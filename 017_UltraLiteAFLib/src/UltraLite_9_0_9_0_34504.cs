@@ -2,18 +2,6 @@ namespace UltraLiteAFLib {
     using System;
     using System.Runtime.InteropServices;
     
-    internal delegate int _IULFileTransferEvent_dispatch_OnTransferProgressChangedEventHandler(int A_1, int A_2, int A_3);
-    
-    internal delegate void _IULSyncEvent_dispatch_OnWaitingEventHandler();
-    
-    internal delegate void _IULSyncEvent_dispatch_OnSendEventHandler();
-    
-    internal delegate void _IULSyncEvent_dispatch_OnReceiveEventHandler();
-    
-    internal delegate void _IULSyncEvent_dispatch_OnTableChangeEventHandler(string A_1);
-    
-    internal delegate void _IULSyncEvent_dispatch_OnStateChangeEventHandler(int A_1);
-    
     internal interface _IULFileTransferEvent_dispatch_Event {
         
         void add_OnTransferProgressChanged(_IULFileTransferEvent_dispatch_OnTransferProgressChangedEventHandler A_1);
@@ -123,7 +111,7 @@ namespace UltraLiteAFLib {
         }
         
         public void Dispose() {
-            this.Finalize();
+            this.Unadvise();
             GC.SuppressFinalize(this);
         }
     }
@@ -407,7 +395,7 @@ namespace UltraLiteAFLib {
         }
         
         public void Dispose() {
-            this.Finalize();
+            this.Unadvise();
             GC.SuppressFinalize(this);
         }
     }

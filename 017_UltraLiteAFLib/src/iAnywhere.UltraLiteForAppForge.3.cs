@@ -236,5 +236,9 @@ namespace UltraLiteAFLib {
         [DispIdAttribute(20)]
         [MethodImplAttribute(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void CancelTransfer();
+        
+        public virtual extern void add_OnTransferProgressChanged(_IULFileTransferEvent_dispatch_OnTransferProgressChangedEventHandler A_1);
+        
+        public virtual extern void remove_OnTransferProgressChanged(_IULFileTransferEvent_dispatch_OnTransferProgressChangedEventHandler A_1);
     }
 }
