@@ -10,6 +10,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere {
         public const string guidStringObjectFactory = "20924FFE-B9CB-4725-8C00-BE0088D7424C";
         //VSPackage1
         public const string guidStringVSPackagePkg = "1f93bf0f-7607-4d92-9b6d-e2ff485d91ca";
+        public const string guidVSPackagePkgString = guidStringVSPackagePkg;
         /// <summary>
         /// Must match guidStringVSPackagePkg exactly.
         /// </summary>

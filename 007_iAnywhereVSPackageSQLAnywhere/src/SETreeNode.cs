@@ -244,7 +244,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 				object propObj = GetProperties();
 				ArrayList list = new ArrayList();
 				list.Add(propObj);
-				SelectionContainer sc = new SelectionContainer(true, true);
+				Microsoft.VisualStudio.Shell.SelectionContainer sc = new Microsoft.VisualStudio.Shell.SelectionContainer(true, true);
 				sc.SelectableObjects = list;
 				sc.SelectedObjects = list;
 				// The Properties window shows this one-item selection; a failing HRESULT is raised

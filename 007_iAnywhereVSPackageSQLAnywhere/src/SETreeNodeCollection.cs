@@ -32,7 +32,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
                     SETreeNodeConnection connNode = this.GetConnectionNode();
                     // Only objects of owners passing the connection's owner filter are listed, in
                     // the order set by the sort option.
-                    object[] tables = connNode.Connection.EnumerateObjects(iAnywhere.VSIntegration.SQLAnywhere.DataObjectType.Table, connNode.OwnersFilter, PackageOptions.SortDataObject);
+                    object[] tables = connNode.Connection.EnumerateObjects(iAnywhere.VSPackage.DataObjectType.Table, connNode.OwnersFilter, PackageOptions.SortDataObject);
                     if (tables != null)
                     {
                         // The cast to Table throws if the enumeration returns another type; the
@@ -157,7 +157,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
                 {
                     OpenConnection();
                     SETreeNodeConnection connNode = this.GetConnectionNode();
-                    object[] views = connNode.Connection.EnumerateObjects(iAnywhere.VSIntegration.SQLAnywhere.DataObjectType.View, connNode.OwnersFilter, PackageOptions.SortDataObject);
+                    object[] views = connNode.Connection.EnumerateObjects(iAnywhere.VSPackage.DataObjectType.View, connNode.OwnersFilter, PackageOptions.SortDataObject);
                     if (views != null)
                     {
                         foreach (View view in views)
@@ -213,7 +213,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
                 {
                     OpenConnection();
                     SETreeNodeConnection connNode = this.GetConnectionNode();
-                    object[] procedures = connNode.Connection.EnumerateObjects(iAnywhere.VSIntegration.SQLAnywhere.DataObjectType.Procedure, connNode.OwnersFilter, PackageOptions.SortDataObject);
+                    object[] procedures = connNode.Connection.EnumerateObjects(iAnywhere.VSPackage.DataObjectType.Procedure, connNode.OwnersFilter, PackageOptions.SortDataObject);
                     if (procedures != null)
                     {
                         foreach (Procedure procedure in procedures)

@@ -269,7 +269,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
         /// </summary>
         public static void StartProcess(string fileName, string arguments)
         {
-            Process process = new Process();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
             process.StartInfo.FileName = fileName; 
             process.StartInfo.Arguments = arguments;
             process.StartInfo.CreateNoWindow = true;
@@ -451,7 +451,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
                 else
                     throw new NotSupportedException();
                 page.dwFlags = 0;
-                page.HINSTANCE = 0;
+                page.HINSTANCE = IntPtr.Zero;
                 page.dwTemplateSize = 0;
                 page.pTemplate = IntPtr.Zero;
                 page.pfnDlgProc = IntPtr.Zero;

@@ -31,6 +31,7 @@ namespace Microsoft.VisualStudio.Data.AdoDotNet
 		}
 
 		public override void Reset() => ConnectionStringBuilder.Clear();
+		public override void Reset(string propertyName) => ConnectionStringBuilder.Remove(propertyName);
 		public override void Parse(string s) => ConnectionStringBuilder.ConnectionString = s;
 		public override string ToFullString() => ConnectionStringBuilder.ConnectionString;
 

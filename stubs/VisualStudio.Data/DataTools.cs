@@ -19,6 +19,7 @@ namespace Microsoft.VisualStudio.Data
 	{
 		public abstract object this[string propertyName] { get; set; }
 		public abstract void Reset();
+		public abstract void Reset(string propertyName);
 		public abstract void Parse(string s);
 		public abstract string ToFullString();
 		public virtual bool IsComplete => true;
