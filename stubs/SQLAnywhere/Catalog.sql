@@ -40,7 +40,7 @@ create or replace view sys.syscolumn as
          case when a.atttypid = 1700 and a.atttypmod > 0 then (a.atttypmod - 4) & 65535 else 0 end::int as scale,
          pg_get_expr(d.adbin, d.adrelid) as "default",
          case when exists (select 1 from pg_index i where i.indrelid = a.attrelid and i.indisprimary
-                           and a.attnum = any (i.indkey)) then 'Y' else 'N' end as pkey
+                           and a.attnum = any (i.indkey)) then 'Y' else 'N' end as pkey, null::int as user_type
   from pg_attribute a left join pg_attrdef d on d.adrelid = a.attrelid and d.adnum = a.attnum
   where a.attnum > 0 and not a.attisdropped;
 
@@ -61,7 +61,9 @@ create or replace view sys.sysixcol as
   from pg_index i, unnest(i.indkey::int2[]) with ordinality as k(col, n);
 
 create or replace view sys.sysprocedure as
-  select p.pronamespace::int as user_id, p.oid::int as proc_id, p.proname::text as proc_name
+  select p.pronamespace::int as user_id, p.oid::int as proc_id, p.proname::text as proc_name,
+         p.pronamespace::int as creator,
+         case when p.prokind = 'p' then 'create procedure ' else 'create function ' end || p.proname as proc_defn
   from pg_proc p;
 
 create or replace view sys.sysprocparm as
@@ -76,3 +78,32 @@ create or replace view sys.sysviews as
          c.oid::int as table_id
   from pg_class c join pg_namespace n on n.oid = c.relnamespace
   where c.relkind = 'v' and n.nspname not like 'pg\_%' and n.nspname <> 'information_schema';
+
+-- What the IDE's data tools (007) ask: users by name, user types, procedures' owners and text,
+-- parameters by name, and foreign keys by table names.
+create or replace view sys.sysuserperms as
+  select user_id, name as user_name from sys.sysuserlist;
+
+create or replace view sys.sysusertype as
+  select t.oid::int as type_id, t.typname::text as type_name
+  from pg_type t join pg_namespace n on n.oid = t.typnamespace
+  where t.typtype = 'd';
+
+create or replace view sys.sysprocparms as
+  select u.name as creator, p.proc_name as procname, pp.parm_name as parmname, d.domain_name as parmdomain,
+         pp.parm_id, 0 as length, 0 as scale, pp.parm_type as parmtype,
+         case when pp.parm_mode_in = 'Y' and pp.parm_mode_out = 'Y' then 'INOUT'
+              when pp.parm_mode_out = 'Y' then 'OUT' else 'IN' end as parmmode, null::int as user_type
+  from sys.sysprocparm pp join sys.sysprocedure p on p.proc_id = pp.proc_id
+    join sys.sysuserlist u on u.user_id = p.user_id join sys.sysdomain d on d.domain_id = pp.domain_id;
+
+create or replace view sys.sysforeignkeys as
+  select fu.name as foreign_creator, ft.table_name as foreign_tname, pu.name as primary_creator,
+         pt.table_name as primary_tname,
+         (select string_agg(fa.attname || ' IS ' || pa.attname, ', ' order by k.n)
+          from unnest(c.conkey, c.confkey) with ordinality as k(f, p, n)
+            join pg_attribute fa on fa.attrelid = c.conrelid and fa.attnum = k.f
+            join pg_attribute pa on pa.attrelid = c.confrelid and pa.attnum = k.p) as columns
+  from pg_constraint c join sys.systable ft on ft.table_id = c.conrelid join sys.sysuserlist fu on fu.user_id = ft.user_id
+    join sys.systable pt on pt.table_id = c.confrelid join sys.sysuserlist pu on pu.user_id = pt.user_id
+  where c.contype = 'f';

@@ -1,11 +1,11 @@
 // Part of the stand-in for the database client (see SAConnection.cs): commands. The callers' SQL
 // is sent as written, but for what PostgreSQL can't read as sent: '?' markers become numbered
-// parameters, "current timestamp" (date, time) loses its space, "set option ..." is a no-op,
-// @@version is the server's version, joins without ON in a statement that has no ON are key
-// joins over the catalog views (which share their key columns' names), and a SELECT without FROM
-// may name its own aliases in WHERE. A stored procedure is called by name with its parameters in
-// named notation; its result columns named like output parameters fill them. Every result is
-// read into memory, so a reader outlives the server's cursor.
+// parameters, "current timestamp" (date, time, user) loses its space, "set option ..." is a
+// no-op, @@version is the server's version, a join without ON or USING is a key join over the
+// catalog views (which share their key columns' names), an alias may be quoted as a string, and a
+// SELECT without FROM may name its own aliases in WHERE. A stored procedure is called by name with
+// its parameters in named notation; its result columns named like output parameters fill them.
+// Every result is read into memory, so a reader outlives the server's cursor.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -88,8 +88,11 @@ namespace iAnywhere.Data.SQLAnywhere
 		}
 
 		static readonly Regex setOption = new Regex(@"^\s*set\s+(temporary\s+)?option\b", RegexOptions.IgnoreCase);
-		static readonly Regex currentSpecial = new Regex(@"\bcurrent\s+(timestamp|date|time)\b", RegexOptions.IgnoreCase);
-		static readonly Regex keyJoin = new Regex(@"(?<!(natural|cross)\s+)\bjoin\b", RegexOptions.IgnoreCase);
+		static readonly Regex currentSpecial = new Regex(@"\bcurrent\s+(timestamp|date|time|user)\b", RegexOptions.IgnoreCase);
+		static readonly Regex stringAlias = new Regex(@"\bas\s+'([^']*)'", RegexOptions.IgnoreCase);
+		// A join, and what follows it up to the next join or clause: a key join when that has no ON or USING.
+		static readonly Regex joinSpan = new Regex(@"\bjoin\b(?<rest>(?:(?!\bjoin\b|\bwhere\b|\bgroup\s+by\b|\border\s+by\b|\bunion\b).)*)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex keyJoinAfter = new Regex(@"\b(natural|cross)\s+$", RegexOptions.IgnoreCase);
 		static readonly Regex onOrUsing = new Regex(@"\b(on|using)\b", RegexOptions.IgnoreCase);
 		static readonly Regex fromLessSelect = new Regex(@"^\s*select\s+(?<list>.*?)\s+where\s+(?<cond>.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
@@ -97,9 +100,9 @@ namespace iAnywhere.Data.SQLAnywhere
 		internal static string Rewrite(string sql, out bool noOp, out int marker)
 		{
 			noOp = setOption.IsMatch(sql);
+			sql = stringAlias.Replace(sql, m => "AS \"" + m.Groups[1].Value + "\"");
 			var parts = Regex.Split(sql, @"('(?:[^']|'')*'|""[^""]*"")");
 			string unquoted = string.Concat(parts.Where((part, i) => i % 2 == 0));
-			bool keyJoins = !onOrUsing.IsMatch(unquoted);
 			bool withoutFrom = !Regex.IsMatch(unquoted, @"\bfrom\b", RegexOptions.IgnoreCase) && fromLessSelect.IsMatch(unquoted);
 			int count = 0;
 			var result = new StringBuilder();
@@ -111,8 +114,9 @@ namespace iAnywhere.Data.SQLAnywhere
 					part = Regex.Replace(part, @"\?", m => "@p" + ++count);
 					part = currentSpecial.Replace(part, m => "current_" + m.Groups[1].Value);
 					part = Regex.Replace(part, @"@@version\b", "sys.sa_version()", RegexOptions.IgnoreCase);
-					if (keyJoins)
-						part = keyJoin.Replace(part, "NATURAL JOIN");
+					string text = part;
+					part = joinSpan.Replace(part, m => !keyJoinAfter.IsMatch(text.Substring(0, m.Index)) && !onOrUsing.IsMatch(m.Groups["rest"].Value)
+						? "NATURAL JOIN" + m.Value.Substring(4) : m.Value);
 				}
 				result.Append(part);
 			}

@@ -161,3 +161,18 @@ namespace iAnywhere.Data.SQLAnywhere
 		protected override DbConnection DbConnection => connection;
 	}
 }
+
+namespace iAnywhere.Data.SQLAnywhere
+{
+	// The provider's factory, as DbProviderFactories hands it out by the invariant name
+	// "iAnywhere.Data.SQLAnywhere".
+	public sealed class SAFactory : System.Data.Common.DbProviderFactory
+	{
+		public static readonly SAFactory Instance = new SAFactory();
+
+		public override System.Data.Common.DbConnection CreateConnection() => new SAConnection();
+		public override System.Data.Common.DbCommand CreateCommand() => new SACommand();
+		public override System.Data.Common.DbParameter CreateParameter() => new SAParameter();
+		public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() => new SAConnectionStringBuilder();
+	}
+}

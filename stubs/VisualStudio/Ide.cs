@@ -2,7 +2,9 @@
 // create it through Interaction.CreateObject with the ProgId of an IDE version; it keeps the
 // toolbox in a small state file (ToolBoxState.cs) so that a later run sees what an earlier one
 // did. As a program, this assembly stands in for the IDE's executable (FileName): it prints the
-// arguments it was started with. Members that no program calls throw NotSupportedException.
+// arguments it was started with. It serves both automation interfaces (DTE, _DTE) and names the
+// registry root under which packages keep their options. Members that no program calls throw
+// NotSupportedException.
 using System;
 using System.Runtime.InteropServices;
 using EnvDTE;
@@ -15,7 +17,7 @@ namespace VisualStudio
 	[ProgId("VisualStudio.DTE.9.0")]
 	public class DTE90 : Ide { }
 
-	public abstract class Ide : DTE
+	public abstract class Ide : DTE, _DTE
 	{
 		public const string ToolBoxWindow = "{B1E99781-AB81-11D0-B683-00AA00A3EE26}";
 		readonly ToolBoxState toolBox = new ToolBoxState();
@@ -26,58 +28,58 @@ namespace VisualStudio
 			return 0;
 		}
 
-		string DTE.FileName => typeof(Ide).Assembly.Location;
-		Windows DTE.Windows => (Windows)new Automation(typeof(Windows), (name, args) =>
+		public string FileName => typeof(Ide).Assembly.Location;
+		public Windows Windows => (Windows)new Automation(typeof(Windows), (name, args) =>
 		{
 			if (name == "Item" && ToolBoxWindow.Equals(args[0] as string, StringComparison.OrdinalIgnoreCase))
 				return new Automation(typeof(Window), (member, _) => member == "get_Object" ? toolBox : Automation.Unknown(member)).GetTransparentProxy();
 			throw new ArgumentException("No such window: " + args[0]);
 		}).GetTransparentProxy();
-		void DTE.Quit() { }
-		void DTE.ExecuteCommand(string CommandName, string CommandArgs) { }
+		public void Quit() { }
+		public void ExecuteCommand(string CommandName, string CommandArgs) { }
 
 		static Exception Unsupported => new NotSupportedException("Not part of the IDE stand-in");
-		string DTE.Name => throw Unsupported;
-		string DTE.Version => throw Unsupported;
-		object DTE.CommandBars => throw Unsupported;
-		Events DTE.Events => throw Unsupported;
-		AddIns DTE.AddIns => throw Unsupported;
-		Window DTE.MainWindow => throw Unsupported;
-		Window DTE.ActiveWindow => throw Unsupported;
-		vsDisplay DTE.DisplayMode { get => throw Unsupported; set => throw Unsupported; }
-		Solution DTE.Solution => throw Unsupported;
-		Commands DTE.Commands => throw Unsupported;
-		object DTE.GetObject(string Name) => throw Unsupported;
-		Properties DTE.get_Properties(string Category, string Page) => throw Unsupported;
-		SelectedItems DTE.SelectedItems => throw Unsupported;
-		string DTE.CommandLineArguments => throw Unsupported;
-		Window DTE.OpenFile(string ViewKind, string FileName) => throw Unsupported;
-		bool DTE.get_IsOpenFile(string ViewKind, string FileName) => throw Unsupported;
-		DTE DTE.DTE => this;
-		int DTE.LocaleID => throw Unsupported;
-		WindowConfigurations DTE.WindowConfigurations => throw Unsupported;
-		Documents DTE.Documents => throw Unsupported;
-		Document DTE.ActiveDocument => throw Unsupported;
-		Globals DTE.Globals => throw Unsupported;
-		StatusBar DTE.StatusBar => throw Unsupported;
-		string DTE.FullName => throw Unsupported;
-		bool DTE.UserControl { get => throw Unsupported; set => throw Unsupported; }
-		ObjectExtenders DTE.ObjectExtenders => throw Unsupported;
-		Find DTE.Find => throw Unsupported;
-		vsIDEMode DTE.Mode => throw Unsupported;
-		wizardResult DTE.LaunchWizard(string VSZFile, ref object[] ContextParams) => throw Unsupported;
-		ItemOperations DTE.ItemOperations => throw Unsupported;
-		UndoContext DTE.UndoContext => throw Unsupported;
-		Macros DTE.Macros => throw Unsupported;
-		object DTE.ActiveSolutionProjects => throw Unsupported;
-		DTE DTE.MacrosIDE => throw Unsupported;
-		string DTE.RegistryRoot => throw Unsupported;
-		DTE DTE.Application => this;
-		ContextAttributes DTE.ContextAttributes => throw Unsupported;
-		SourceControl DTE.SourceControl => throw Unsupported;
-		bool DTE.SuppressUI { get => throw Unsupported; set => throw Unsupported; }
-		Debugger DTE.Debugger => throw Unsupported;
-		string DTE.SatelliteDllPath(string Path, string Name) => throw Unsupported;
-		string DTE.Edition => throw Unsupported;
+		public string Name => throw Unsupported;
+		public string Version => throw Unsupported;
+		public object CommandBars => throw Unsupported;
+		public Events Events => throw Unsupported;
+		public AddIns AddIns => throw Unsupported;
+		public Window MainWindow => throw Unsupported;
+		public Window ActiveWindow => throw Unsupported;
+		public vsDisplay DisplayMode { get => throw Unsupported; set => throw Unsupported; }
+		public Solution Solution => throw Unsupported;
+		public Commands Commands => throw Unsupported;
+		public object GetObject(string Name) => throw Unsupported;
+		public Properties get_Properties(string Category, string Page) => throw Unsupported;
+		public SelectedItems SelectedItems => throw Unsupported;
+		public string CommandLineArguments => throw Unsupported;
+		public Window OpenFile(string ViewKind, string FileName) => throw Unsupported;
+		public bool get_IsOpenFile(string ViewKind, string FileName) => throw Unsupported;
+		public DTE DTE => this;
+		public int LocaleID => throw Unsupported;
+		public WindowConfigurations WindowConfigurations => throw Unsupported;
+		public Documents Documents => throw Unsupported;
+		public Document ActiveDocument => throw Unsupported;
+		public Globals Globals => throw Unsupported;
+		public StatusBar StatusBar => throw Unsupported;
+		public string FullName => throw Unsupported;
+		public bool UserControl { get => throw Unsupported; set => throw Unsupported; }
+		public ObjectExtenders ObjectExtenders => throw Unsupported;
+		public Find Find => throw Unsupported;
+		public vsIDEMode Mode => throw Unsupported;
+		public wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams) => throw Unsupported;
+		public ItemOperations ItemOperations => throw Unsupported;
+		public UndoContext UndoContext => throw Unsupported;
+		public Macros Macros => throw Unsupported;
+		public object ActiveSolutionProjects => throw Unsupported;
+		public DTE MacrosIDE => throw Unsupported;
+		public string RegistryRoot => @"Software\Microsoft\VisualStudio\8.0";
+		public DTE Application => this;
+		public ContextAttributes ContextAttributes => throw Unsupported;
+		public SourceControl SourceControl => throw Unsupported;
+		public bool SuppressUI { get => throw Unsupported; set => throw Unsupported; }
+		public Debugger Debugger => throw Unsupported;
+		public string SatelliteDllPath(string Path, string Name) => throw Unsupported;
+		public string Edition => throw Unsupported;
 	}
 }
