@@ -2,7 +2,8 @@
 // object (the IDE stand-in; siting through SetSite needs WPF, which Mono lacks), creates the
 // provider's objects through SAProviderObjectFactory, fills the connection properties for the
 // README's database, opens the connection, enumerates tables, views, procedures, columns and
-// parameters of what it makes here, maps types, and shows the connection dialog once.
+// parameters of what it makes here, formats an identifier, maps types, and shows the connection
+// dialog once.
 // Usage (Mono's registry under MONO_REGISTRY_PATH): SQLAnywhereDataToolsExample.exe [host]
 using System;
 using System.ComponentModel.Design;
@@ -59,7 +60,8 @@ static class Program
 		var support = (DataConnectionSupport)factory.CreateObject(typeof(DataConnectionSupport));
 		support.ConnectionString = properties.ToFullString();
 		var connection = new DataConnection(support);
-		Console.WriteLine("opened: {0}", support.Open(false));
+		Console.WriteLine("opened: {0}; identifier quotes {1}{2}", support.Open(false),
+			connection.SourceInformation["IdentifierOpenQuote"], connection.SourceInformation["IdentifierCloseQuote"]);
 
 		var objectSupport = (DataObjectSupport)support.GetService(typeof(DataObjectSupport));
 		string enumeratorType = objectSupport.Document.SelectSingleNode("//Type[@name='Table']/Services/Service/@implementationType").Value;
@@ -71,6 +73,8 @@ static class Program
 		Show("columns of dt_rental:", enumerator.EnumerateObjects("TableColumn", null, new object[] { null, "datatools", "dt_rental" }, null, null));
 		Show("parameters of dt_raise:", enumerator.EnumerateObjects("ProcedureParameter", null, new object[] { null, "datatools", "dt_raise" }, null, null));
 		Show("foreign keys of dt_rental:", enumerator.EnumerateObjects("TableForeignKey", null, new object[] { null, "datatools", "dt_rental" }, null, null));
+		var converter = (DataObjectIdentifierConverter)support.GetService(typeof(DataObjectIdentifierConverter));
+		Console.WriteLine("identifier of dt_rental.rent: {0}", converter.ConvertToString("TableColumn", new object[] { null, "datatools", "dt_rental", "rent" }));
 		var mapper = (AdoDotNetObjectConceptMapper)Activator.CreateInstance(typeof(SAPackage).Assembly.GetType("iAnywhere.VSPackage.SQLAnywhere.SAObjectConceptMapper"));
 		foreach (string type in new[] { "integer", "numeric", "varchar" })
 			Console.WriteLine("{0}: provider type {1}, DbType {2}, framework type {3}", type, mapper.MapValuesToConcept("TableColumn", "ProviderDataType", new object[] { type }),
