@@ -1,5 +1,5 @@
 // Does the IDE data tools' part for 007's provider, and no more: gives the package its automation
-// object (the IDE stand-in; siting through SetSite needs WPF, which Mono lacks), creates the
+// object (the IDE stand-in; siting through SetSite needs WPF and IDE services that it lacks), creates the
 // provider's objects through SAProviderObjectFactory, fills the connection properties for the
 // README's database, opens the connection, enumerates tables, views, procedures, columns and
 // parameters of what it makes here, formats an identifier, maps types, and shows the connection
