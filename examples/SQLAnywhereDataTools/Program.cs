@@ -1,18 +1,17 @@
-// Does the IDE data tools' part for 007's provider, and no more: gives the package its automation
-// object (the IDE stand-in; siting through SetSite needs WPF and IDE services that it lacks), creates the
-// provider's objects through SAProviderObjectFactory, fills the connection properties for the
-// README's database, opens the connection, enumerates tables, views, procedures, columns and
-// parameters of what it makes here, formats an identifier, maps types, and shows the connection
-// dialog once.
+// Does the IDE data tools' part for 007's provider, and no more: sites the package on the IDE
+// stand-in, gets the SAProviderObjectFactory that it offers and creates the provider's objects,
+// fills the connection properties for the README's database, opens the connection, enumerates
+// tables, views, procedures, columns and parameters of what it makes here, formats an identifier,
+// maps types, and shows the connection dialog once.
 // Usage (Mono's registry under MONO_REGISTRY_PATH): SQLAnywhereDataToolsExample.exe [host]
 using System;
-using System.ComponentModel.Design;
 using System.Data;
 using System.Windows.Forms;
 using iAnywhere.Data.SQLAnywhere;
 using iAnywhere.VSPackage.SQLAnywhere;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
+using Microsoft.VisualStudio.Shell.Interop;
 
 static class Program
 {
@@ -44,10 +43,10 @@ static class Program
 				new SACommand(sql, conn).ExecuteNonQuery();
 		}
 
-		// The package as the IDE loads it, with the automation object its options read.
+		// The package as the IDE loads it; its Initialize offers the provider's object factory.
 		var package = new SAPackage();
-		((IServiceContainer)package).AddService(typeof(EnvDTE.DTE), new VisualStudio.DTE80());
-		var factory = (AdoDotNetProviderObjectFactory)Activator.CreateInstance(typeof(SAPackage).Assembly.GetType("iAnywhere.VSPackage.SQLAnywhere.SAProviderObjectFactory"));
+		Console.WriteLine("sited: {0}", ((IVsPackage)package).SetSite(new VisualStudio.Host()) == 0);
+		var factory = (AdoDotNetProviderObjectFactory)((IServiceProvider)package).GetService(typeof(SAPackage).Assembly.GetType("iAnywhere.VSPackage.SQLAnywhere.SAProviderObjectFactory"));
 
 		var properties = (DataConnectionProperties)factory.CreateObject(typeof(DataConnectionProperties));
 		Console.WriteLine("connection properties complete: {0}", properties.IsComplete);

@@ -29,7 +29,7 @@ namespace VisualStudio
 		}
 
 		public string FileName => typeof(Ide).Assembly.Location;
-		public Windows Windows => (Windows)new Automation(typeof(Windows), (name, args) =>
+		public EnvDTE.Windows Windows => (EnvDTE.Windows)new Automation(typeof(EnvDTE.Windows), (name, args) =>
 		{
 			if (name == "Item" && ToolBoxWindow.Equals(args[0] as string, StringComparison.OrdinalIgnoreCase))
 				return new Automation(typeof(Window), (member, _) => member == "get_Object" ? toolBox : Automation.Unknown(member)).GetTransparentProxy();

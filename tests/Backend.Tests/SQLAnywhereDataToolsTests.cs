@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
@@ -12,14 +11,13 @@ using Xunit;
 namespace Backend.Tests
 {
 	// 007's data-tools provider on the README's database, driven as the IDE's data tools drive it
-	// (stubs/VisualStudio.Data), with the package holding the IDE stand-in's automation object.
+	// (stubs/VisualStudio.Data), with the package sited on the IDE stand-in.
 	public class SQLAnywhereDataToolsTests
 	{
 		static SQLAnywhereDataToolsTests()
 		{
 			TestEnvironment.UsePrivateRegistry();
-			var package = new SAPackage();
-			((IServiceContainer)package).AddService(typeof(EnvDTE.DTE), new VisualStudio.DTE80());
+			((Microsoft.VisualStudio.Shell.Interop.IVsPackage)new SAPackage()).SetSite(new VisualStudio.Host());
 		}
 
 		static (DataConnectionSupport, DataConnection) Open(string connectionString)
