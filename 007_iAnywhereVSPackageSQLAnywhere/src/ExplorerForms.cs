@@ -133,7 +133,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 
 	/// <summary>
 	/// The General options page: what the explorer shows and what dropping an object generates
-	/// (PackageOptions), saved when the page applies.
+	/// (PackageOptions), saved as each value changes.
 	/// </summary>
 	internal class OptionsPageGeneral : UserControl
 	{
@@ -151,6 +151,13 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 			fields.Controls.AddRange(new Control[] { _showSystemObjects, _limitResults, _maxRows, _sortByOwner, _tableMappings, _adapterCommands, _userInterface });
 			Controls.Add(fields);
 			LoadOptions();
+			foreach (Control field in fields.Controls)
+			{
+				if (field is CheckBox box)
+					box.CheckedChanged += (sender, e) => SaveOptions();
+				else
+					((NumericUpDown)field).ValueChanged += (sender, e) => SaveOptions();
+			}
 		}
 
 		public void LoadOptions()

@@ -3,7 +3,8 @@
 // toolbox in a small state file (ToolBoxState.cs) so that a later run sees what an earlier one
 // did. As a program, this assembly stands in for the IDE's executable (FileName): it prints the
 // arguments it was started with. It serves both automation interfaces (DTE, _DTE) and names the
-// registry root under which packages keep their options. Members that no program calls throw
+// registry root under which packages keep their options, its main window (no handle) and the
+// opening of files. Members that no program calls throw
 // NotSupportedException.
 using System;
 using System.Runtime.InteropServices;
@@ -29,8 +30,13 @@ namespace VisualStudio
 		}
 
 		public string FileName => typeof(Ide).Assembly.Location;
+		// The captions of the open tool and document windows (see Host).
+		public readonly System.Collections.Generic.List<string> Captions = new System.Collections.Generic.List<string>();
 		public EnvDTE.Windows Windows => (EnvDTE.Windows)new Automation(typeof(EnvDTE.Windows), (name, args) =>
 		{
+			if (name == "GetEnumerator")
+				return Captions.ConvertAll(caption => (Window)new Automation(typeof(Window), (member, _) =>
+					member == "get_Caption" ? caption : Automation.Unknown(member)).GetTransparentProxy()).GetEnumerator();
 			if (name == "Item" && ToolBoxWindow.Equals(args[0] as string, StringComparison.OrdinalIgnoreCase))
 				return new Automation(typeof(Window), (member, _) => member == "get_Object" ? toolBox : Automation.Unknown(member)).GetTransparentProxy();
 			throw new ArgumentException("No such window: " + args[0]);
@@ -44,7 +50,9 @@ namespace VisualStudio
 		public object CommandBars => throw Unsupported;
 		public Events Events => throw Unsupported;
 		public AddIns AddIns => throw Unsupported;
-		public Window MainWindow => throw Unsupported;
+		// The IDE's main window has no handle here, so dialogs owned by it have no owner.
+		public Window MainWindow => (Window)new Automation(typeof(Window), (member, _) =>
+			member == "get_HWnd" ? IntPtr.Zero : member == "get_Caption" ? (object)"IDE" : Automation.Unknown(member)).GetTransparentProxy();
 		public Window ActiveWindow => throw Unsupported;
 		public vsDisplay DisplayMode { get => throw Unsupported; set => throw Unsupported; }
 		public Solution Solution => throw Unsupported;
@@ -61,14 +69,24 @@ namespace VisualStudio
 		public Documents Documents => throw Unsupported;
 		public Document ActiveDocument => throw Unsupported;
 		public Globals Globals => throw Unsupported;
-		public StatusBar StatusBar => throw Unsupported;
+		// The status bar's text goes to standard error.
+		public StatusBar StatusBar => (StatusBar)new Automation(typeof(StatusBar), (member, args) =>
+		{
+			if (member != "set_Text")
+				return Automation.Unknown(member);
+			Console.Error.WriteLine(args[0]);
+			return null;
+		}).GetTransparentProxy();
 		public string FullName => throw Unsupported;
 		public bool UserControl { get => throw Unsupported; set => throw Unsupported; }
 		public ObjectExtenders ObjectExtenders => throw Unsupported;
 		public Find Find => throw Unsupported;
 		public vsIDEMode Mode => throw Unsupported;
 		public wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams) => throw Unsupported;
-		public ItemOperations ItemOperations => throw Unsupported;
+		// Opens a file in the editor that the host finds for it (see Host).
+		public Func<string, Window> Opener;
+		public ItemOperations ItemOperations => (ItemOperations)new Automation(typeof(ItemOperations), (member, args) =>
+			member == "OpenFile" && Opener != null ? Opener((string)args[0]) : Automation.Unknown(member)).GetTransparentProxy();
 		public UndoContext UndoContext => throw Unsupported;
 		public Macros Macros => throw Unsupported;
 		public object ActiveSolutionProjects => throw Unsupported;

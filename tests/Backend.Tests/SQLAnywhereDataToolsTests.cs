@@ -14,11 +14,7 @@ namespace Backend.Tests
 	// (stubs/VisualStudio.Data), with the package sited on the IDE stand-in.
 	public class SQLAnywhereDataToolsTests
 	{
-		static SQLAnywhereDataToolsTests()
-		{
-			TestEnvironment.UsePrivateRegistry();
-			((Microsoft.VisualStudio.Shell.Interop.IVsPackage)new SAPackage()).SetSite(new VisualStudio.Host());
-		}
+		static SQLAnywhereDataToolsTests() => SitedPackage.Run(() => { });
 
 		static (DataConnectionSupport, DataConnection) Open(string connectionString)
 		{

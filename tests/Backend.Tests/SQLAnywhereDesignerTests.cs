@@ -17,10 +17,10 @@ namespace Backend.Tests
 	{
 		class RentalAdapter : DbDataAdapter { }
 
-		static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+		internal static IEnumerable<Control> All(Control root) => root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
 		// Runs act on the dialog of type T once it shows and takes clicks.
-		static void WhenShown<T>(Action<T> act) where T : Form
+		internal static void WhenShown<T>(Action<T> act) where T : Form
 		{
 			EventHandler idle = null;
 			idle = (sender, e) => {
