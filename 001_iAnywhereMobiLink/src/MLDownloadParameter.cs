@@ -26,27 +26,27 @@ namespace iAnywhere.MobiLink
 
         /// <summary>
         /// Native storage type codes as returned by native_GetColCSType; both switches below must
-        /// cover the same set of codes.
+        /// cover the same set of codes. MLUploadedDataReader reads the same codes.
         /// </summary>
-        private const int DA_DOUBLE = 1;
-        private const int DA_SBIGINT = 2;
-        private const int DA_BINARY = 3;
-        private const int DA_CHAR = 4;
-        private const int DA_DATE_STRUCT = 5;
-        private const int DA_INT = 6;
-        private const int DA_REAL = 7;
-        private const int DA_SHORT = 8;
-        private const int DA_TIMESTAMP_STRUCT = 9;
-        private const int DA_TIME_STRUCT = 10;
-        private const int DA_UINT = 11;
-        private const int DA_USHORT = 12;
-        private const int DA_WCHAR = 13;
-        private const int DA_UUID_BINARY = 14;
-        private const int DA_UUID = 15;
-        private const int DA_TIMESTAMP_STRUCT_WITH_ZONE = 16;
-        private const int DA_TIMESTAMP_WITH_ZONE_CHAR = 17;
-        private const int DA_UBIGINT = 18;
-        private const int DA_BIT = 19;
+        internal const int DA_DOUBLE = 1;
+        internal const int DA_SBIGINT = 2;
+        internal const int DA_BINARY = 3;
+        internal const int DA_CHAR = 4;
+        internal const int DA_DATE_STRUCT = 5;
+        internal const int DA_INT = 6;
+        internal const int DA_REAL = 7;
+        internal const int DA_SHORT = 8;
+        internal const int DA_TIMESTAMP_STRUCT = 9;
+        internal const int DA_TIME_STRUCT = 10;
+        internal const int DA_UINT = 11;
+        internal const int DA_USHORT = 12;
+        internal const int DA_WCHAR = 13;
+        internal const int DA_UUID_BINARY = 14;
+        internal const int DA_UUID = 15;
+        internal const int DA_TIMESTAMP_STRUCT_WITH_ZONE = 16;
+        internal const int DA_TIMESTAMP_WITH_ZONE_CHAR = 17;
+        internal const int DA_UBIGINT = 18;
+        internal const int DA_BIT = 19;
 
         private MLDownloadData _download_data;
         private int _table_index;

@@ -3,6 +3,7 @@ using System.Data;
 using System.Globalization;
 using System.Text;
 using iAnywhere.MobiLink.Script;
+using static iAnywhere.MobiLink.MLDownloadParameter;
 
 namespace iAnywhere.MobiLink
 {
@@ -14,26 +15,6 @@ namespace iAnywhere.MobiLink
 	public class MLUploadedDataReader : UpdateDataReader
 	{
 		public enum DATA_READER_TYPE { READER_DELETES, READER_INSERTS, READER_UPDATES }
-
-		private const int DA_DOUBLE = 1;
-		private const int DA_SBIGINT = 2;
-		private const int DA_BINARY = 3;
-		private const int DA_CHAR = 4;
-		private const int DA_DATE_STRUCT = 5;
-		private const int DA_INT = 6;
-		private const int DA_REAL = 7;
-		private const int DA_SHORT = 8;
-		private const int DA_TIMESTAMP_STRUCT = 9;
-		private const int DA_TIME_STRUCT = 10;
-		private const int DA_UINT = 11;
-		private const int DA_USHORT = 12;
-		private const int DA_WCHAR = 13;
-		private const int DA_UUID_BINARY = 14;
-		private const int DA_UUID = 15;
-		private const int DA_TIMESTAMP_STRUCT_WITH_ZONE = 16;
-		private const int DA_TIMESTAMP_WITH_ZONE_CHAR = 17;
-		private const int DA_UBIGINT = 18;
-		private const int DA_BIT = 19;
 
 		private MLUploadData _upload_data;
 		private int _table_index;
