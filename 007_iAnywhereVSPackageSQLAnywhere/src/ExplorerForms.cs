@@ -9,48 +9,15 @@ using System.Windows.Forms;
 namespace iAnywhere.VSPackage.SQLAnywhere
 {
 	/// <summary>
-	/// A dialog of fields in a column, with OK and Cancel; OK runs Accept, and an exception keeps
-	/// the dialog open with its message.
+	/// The explorer's dialogs: 009's dialog of fields, at the explorer's size.
 	/// </summary>
-	internal class ExplorerDialog : Form
+	internal class ExplorerDialog : iAnywhere.VSIntegration.SQLAnywhere.FieldsDialog
 	{
-		protected readonly FlowLayoutPanel Fields = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
-		protected readonly Label Status = new Label { AutoSize = true };
-
-		protected ExplorerDialog(string title)
+		protected ExplorerDialog(string title) : base(title, new Size(420, 300))
 		{
-			Text = title;
-			ClientSize = new Size(420, 300);
-			var ok = new Button { Text = "OK" };
-			var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-			ok.Click += delegate {
-				try
-				{
-					Accept();
-					DialogResult = DialogResult.OK;
-				}
-				catch (Exception ex)
-				{
-					Status.Text = ex.Message;
-				}
-			};
-			var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
-			buttons.Controls.AddRange(new Control[] { cancel, ok, Status });
-			Controls.Add(Fields);
-			Controls.Add(buttons);
-			AcceptButton = ok;
-			CancelButton = cancel;
 		}
 
-		protected T Add<T>(string label, T field) where T : Control
-		{
-			Fields.Controls.Add(new Label { Text = label, AutoSize = true });
-			field.Width = 380;
-			Fields.Controls.Add(field);
-			return field;
-		}
-
-		protected virtual void Accept() { }
+		protected T Add<T>(string label, T field) where T : Control => AddField(label, field);
 	}
 
 	/// <summary>

@@ -9,19 +9,18 @@ using iAnywhere.Data.SQLAnywhere;
 namespace iAnywhere.VSIntegration.SQLAnywhere
 {
 	/// <summary>
-	/// The dialogs that DataAdapterDesigner's verbs open on a data adapter component.
+	/// A dialog of fields in a column, with OK and Cancel; OK runs Accept, and an exception keeps
+	/// the dialog open with its message. The designers' dialogs and the explorer's (007) are ones.
 	/// </summary>
-	public class DataAdapterDialog : Form
+	public class FieldsDialog : Form
 	{
-		protected readonly IDbDataAdapter Adapter;
 		protected readonly FlowLayoutPanel Panel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
 		protected readonly Label Status = new Label { AutoSize = true };
 
-		protected DataAdapterDialog(IComponent component, string title)
+		protected FieldsDialog(string title, Size size)
 		{
-			Adapter = (IDbDataAdapter)component;
-			Text = Strings.GetString(title);
-			ClientSize = new Size(520, 360);
+			Text = title;
+			ClientSize = size;
 			Controls.Add(Panel);
 			var ok = new Button { Text = "OK" };
 			var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
@@ -43,16 +42,32 @@ namespace iAnywhere.VSIntegration.SQLAnywhere
 			CancelButton = cancel;
 		}
 
-		protected Control Add(string label, Control field)
+		// A labelled field, as wide as the dialog allows.
+		protected T AddField<T>(string label, T field) where T : Control
 		{
-			Panel.Controls.Add(new Label { Text = Strings.GetString(label), AutoSize = true });
-			field.Width = 480;
+			Panel.Controls.Add(new Label { Text = label, AutoSize = true });
+			field.Width = ClientSize.Width - 40;
 			Panel.Controls.Add(field);
 			return field;
 		}
 
 		// What OK does; an exception keeps the dialog open with its message.
 		protected virtual void Accept() { }
+	}
+
+	/// <summary>
+	/// The dialogs that DataAdapterDesigner's verbs open on a data adapter component.
+	/// </summary>
+	public class DataAdapterDialog : FieldsDialog
+	{
+		protected readonly IDbDataAdapter Adapter;
+
+		protected DataAdapterDialog(IComponent component, string title) : base(Strings.GetString(title), new Size(520, 360))
+		{
+			Adapter = (IDbDataAdapter)component;
+		}
+
+		protected Control Add(string label, Control field) => AddField(Strings.GetString(label), field);
 
 		// The adapter's result set: its schema, or its rows too.
 		protected DataTable Read(bool withRows)
