@@ -84,7 +84,7 @@ namespace iAnywhere.UltraLite
                     string displayName;
                     UCOMIBindCtx bindCtx;
                     result = CreateBindCtx( 0, out bindCtx );
-                    Process thisProcess = Process.GetCurrentProcess();
+                    System.Diagnostics.Process thisProcess = System.Diagnostics.Process.GetCurrentProcess();
                     // The entry must carry this process id in its display name; entries for other
                     // Visual Studio instances, or under another version prefix, are passed over.
                     string formatter = "VisualStudio.DTE.7.1:" + thisProcess.Id.ToString();
