@@ -178,6 +178,32 @@ namespace iAnywhere.UltraLite
 			}
 		}
 
+		// The native key that a slot of this connection holds; closedCode when the slot is empty.
+		internal int SlotKey(int slot, SQLCode closedCode, string owner)
+		{
+			int key;
+			if (DatabaseManager._nonClient)
+				key = ULNET_Con_GetKey(_jniKey, slot, true);
+			else
+				key = ULNETC_Con_GetKey(_jniKey, slot, true);
+			if (key == 0)
+				throw new SQLException(closedCode, owner, null, null);
+			return key;
+		}
+
+		internal void FreeSlot(int slot)
+		{
+			lock (this)
+			{
+				if (_jniKey == 0)
+					return;
+				if (DatabaseManager._nonClient)
+					ULNET_Con_CloseAndFreeSlot(_jniKey, slot, true);
+				else
+					ULNETC_Con_CloseAndFreeSlot(_jniKey, slot, true);
+			}
+		}
+
 		/// <summary>
 		/// Raises an error code of a native call as an <see cref="SQLException"/> naming what the
 		/// engine reported; success and warnings return.

@@ -30,17 +30,8 @@ namespace iAnywhere.UltraLite
 
 		public virtual void Close()
 		{
-			lock (_conn)
-			{
-				if (_conn._jniKey != 0)
-				{
-					if (DatabaseManager._nonClient)
-						Connection.ULNET_Con_CloseAndFreeSlot(_conn._jniKey, _jniSlot, true);
-					else
-						Connection.ULNETC_Con_CloseAndFreeSlot(_conn._jniKey, _jniSlot, true);
-				}
-				_jniSlot = 0;
-			}
+			_conn.FreeSlot(_jniSlot);
+			_jniSlot = 0;
 		}
 
 		public bool Next() { return Move(MOVE_NEXT); }
@@ -178,14 +169,7 @@ namespace iAnywhere.UltraLite
 
 		internal int getNativeKey()
 		{
-			int key;
-			if (DatabaseManager._nonClient)
-				key = Connection.ULNET_Con_GetKey(_conn._jniKey, _jniSlot, true);
-			else
-				key = Connection.ULNETC_Con_GetKey(_conn._jniKey, _jniSlot, true);
-			if (key == 0)
-				throw new SQLException(_closedCode, GetType().Name, null, null);
-			return key;
+			return _conn.SlotKey(_jniSlot, _closedCode, GetType().Name);
 		}
 
 		[DllImport("ulnet9.dll")]

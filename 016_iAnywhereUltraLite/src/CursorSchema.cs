@@ -84,14 +84,7 @@ namespace iAnywhere.UltraLite
 
 		private int SchemaKey()
 		{
-			int key;
-			if (DatabaseManager._nonClient)
-				key = Connection.ULNET_Con_GetKey(_conn._jniKey, _jniSlot, true);
-			else
-				key = Connection.ULNETC_Con_GetKey(_conn._jniKey, _jniSlot, true);
-			if (key == 0)
-				throw new SQLException(SQLCode.SQLE_ULTRALITE_OBJ_CLOSED, GetType().Name, null, null);
-			return key;
+			return _conn.SlotKey(_jniSlot, SQLCode.SQLE_ULTRALITE_OBJ_CLOSED, GetType().Name);
 		}
 
 		[DllImport("ulnet9.dll")]

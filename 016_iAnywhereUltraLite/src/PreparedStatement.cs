@@ -59,29 +59,13 @@ namespace iAnywhere.UltraLite
 
 		public void Close()
 		{
-			lock (_conn)
-			{
-				if (_conn._jniKey != 0)
-				{
-					if (DatabaseManager._nonClient)
-						Connection.ULNET_Con_CloseAndFreeSlot(_conn._jniKey, _jniSlot, true);
-					else
-						Connection.ULNETC_Con_CloseAndFreeSlot(_conn._jniKey, _jniSlot, true);
-				}
-				_jniSlot = 0;
-			}
+			_conn.FreeSlot(_jniSlot);
+			_jniSlot = 0;
 		}
 
 		private int NativeKey()
 		{
-			int key;
-			if (DatabaseManager._nonClient)
-				key = Connection.ULNET_Con_GetKey(_conn._jniKey, _jniSlot, true);
-			else
-				key = Connection.ULNETC_Con_GetKey(_conn._jniKey, _jniSlot, true);
-			if (key == 0)
-				throw new SQLException(SQLCode.SQLE_ULTRALITE_OBJ_CLOSED, "PreparedStatement", null, null);
-			return key;
+			return _conn.SlotKey(_jniSlot, SQLCode.SQLE_ULTRALITE_OBJ_CLOSED, "PreparedStatement");
 		}
 
 		[DllImport("ulnet9.dll")]

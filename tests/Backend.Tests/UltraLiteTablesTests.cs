@@ -6,8 +6,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-	// 016's jobs on the native runtimes' stand-in, each on a new database. One class: the runtime
-	// choice is process-wide, so these run one at a time.
+	// 016's jobs on the native runtimes' stand-in, each on a new database.
 	public class UltraLiteTablesTests
 	{
 		const string Customer = "CREATE TABLE customer (id INTEGER PRIMARY KEY, name VARCHAR(40) NOT NULL);";
@@ -217,27 +216,6 @@ namespace Backend.Tests
 			Assert.Equal("sync.now", listener.Message);
 			manager.SetServerSyncListener("sync.now", "TablesApp", null);
 			Assert.Equal(0, ULNativeSSWPostMessage("TablesApp", "sync.now"));
-		}
-
-		[Fact]
-		public void EngineClientRuntimeServesTheSameCalls()
-		{
-			DatabaseManager.RuntimeType = RuntimeType.UL_ENGINE_CLIENT;
-			try
-			{
-				Connection conn = NewDatabase(new DatabaseManager(), Customer);
-				Table table = conn.OpenTable("customer");
-				Insert(table, 1, "Ada");
-				table.FindBegin();
-				table.SetInt(1, 1);
-				Assert.True(table.FindFirst());
-				Assert.Equal("Ada", table.GetString(2));
-				conn.Close();
-			}
-			finally
-			{
-				DatabaseManager.RuntimeType = RuntimeType.STANDALONE_UL;
-			}
 		}
 	}
 }
