@@ -149,19 +149,6 @@ EXPORT void ULNativeFileTransferCallbackDone(ul_callback *cb, BOOL32 cancel) { a
 
 /* ---------- synchronization ---------- */
 
-/* The managed ULSyncStatus. */
-typedef struct {
-	int16_t state, tableCount, tableIndex, tableID;
-	int32_t sentBytes, sentInserts, sentUpdates, sentDeletes, recvBytes, recvInserts, recvUpdates,
-		ignoredUpdates, recvDeletes, ignoredDeletes, truncateDeletes;
-	uint16_t flags;
-	int32_t currentDownloadRowCount, totalDownloadRowCount;
-} ul_sync_status;
-
-enum { ST_STARTING, ST_CONNECTING, ST_SENDING_HEADER, ST_SENDING_TABLE, ST_SENDING_DATA, ST_FINISHING_UPLOAD,
-	ST_RECEIVING_UPLOAD_ACK, ST_RECEIVING_TABLE, ST_RECEIVING_DATA, ST_COMMITTING_DOWNLOAD, ST_ROLLING_BACK_DOWNLOAD,
-	ST_SENDING_DOWNLOAD_ACK, ST_DISCONNECTING, ST_DONE, ST_ERROR, ST_CANCELLED };
-
 static void fn_track_deletes(sqlite3_context *ctx, int argc, sqlite3_value **argv)
 {
 	ul_conn *c = sqlite3_user_data(ctx);

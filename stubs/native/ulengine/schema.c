@@ -374,7 +374,6 @@ EXPORT BOOL32 ULNativeIndexSchemaIsUniqueKey(ul_index *ix, uint8_t *r) { *r = ix
 
 /* ---------- database schema: read live, so tables made later show ---------- */
 
-typedef struct { ul_conn *conn; } ul_dbschema;
 
 EXPORT BOOL32 ULNativeConnGetSchema(ul_conn *c, void **ret)
 {

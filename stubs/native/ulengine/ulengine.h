@@ -153,6 +153,22 @@ struct ul_rs {
 	uint8_t *key_set;
 };
 
+/* The engine's database schema: the connection it reads. */
+typedef struct { ul_conn *conn; } ul_dbschema;
+
+/* The managed ULSyncStatus that a sync posts to its listener. */
+typedef struct {
+	int16_t state, tableCount, tableIndex, tableID;
+	int32_t sentBytes, sentInserts, sentUpdates, sentDeletes, recvBytes, recvInserts, recvUpdates,
+		ignoredUpdates, recvDeletes, ignoredDeletes, truncateDeletes;
+	uint16_t flags;
+	int32_t currentDownloadRowCount, totalDownloadRowCount;
+} ul_sync_status;
+
+enum { ST_STARTING, ST_CONNECTING, ST_SENDING_HEADER, ST_SENDING_TABLE, ST_SENDING_DATA, ST_FINISHING_UPLOAD,
+	ST_RECEIVING_UPLOAD_ACK, ST_RECEIVING_TABLE, ST_RECEIVING_DATA, ST_COMMITTING_DOWNLOAD, ST_ROLLING_BACK_DOWNLOAD,
+	ST_SENDING_DOWNLOAD_ACK, ST_DISCONNECTING, ST_DONE, ST_ERROR, ST_CANCELLED };
+
 /* connection.c */
 int ul_fail(ul_conn *c, int code, const char *p1, const char *p2);
 int ul_fail_sqlite(ul_conn *c, int rc);

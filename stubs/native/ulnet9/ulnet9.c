@@ -97,12 +97,12 @@ BOOL32 ULNativeTableSchemaGetOptimalIndex(ul_table_schema *ts, int16_t id, wchar
 BOOL32 ULNativeIndexSchemaGetColumnName(ul_index *ix, int16_t ordinal, wchar16 *sb, int32_t capacity);
 BOOL32 ULNativeIndexSchemaIsColumnDescending(ul_index *ix, const wchar16 *name, uint8_t *r);
 BOOL32 ULNativeConnGetSchema(ul_conn *c, void **ret);
-void ULNativeDatabaseSchemaClose(void *d);
-BOOL32 ULNativeDatabaseSchemaGetTableCount(void *d, int32_t *ret);
-BOOL32 ULNativeDatabaseSchemaGetTableName(void *d, int32_t id, wchar16 *sb, int32_t capacity);
-BOOL32 ULNativeDatabaseSchemaGetPublicationCount(void *d, int32_t *ret);
-BOOL32 ULNativeDatabaseSchemaGetPublicationName(void *d, int32_t id, wchar16 *sb, int32_t capacity);
-BOOL32 ULNativeDatabaseSchemaGetPublicationID(void *d, const wchar16 *name, int16_t *ret);
+void ULNativeDatabaseSchemaClose(ul_dbschema *d);
+BOOL32 ULNativeDatabaseSchemaGetTableCount(ul_dbschema *d, int32_t *ret);
+BOOL32 ULNativeDatabaseSchemaGetTableName(ul_dbschema *d, int32_t id, wchar16 *sb, int32_t capacity);
+BOOL32 ULNativeDatabaseSchemaGetPublicationCount(ul_dbschema *d, int32_t *ret);
+BOOL32 ULNativeDatabaseSchemaGetPublicationName(ul_dbschema *d, int32_t id, wchar16 *sb, int32_t capacity);
+BOOL32 ULNativeDatabaseSchemaGetPublicationID(ul_dbschema *d, const wchar16 *name, int16_t *ret);
 void *ULNativeCallbackCreate(void);
 void ULNativeCallbackDestroy(void *cb);
 BOOL32 ULNativeSyncCallback(void *cb, void *status, wchar16 *tableName, int32_t capacity);
@@ -638,15 +638,6 @@ int32_t API(Con_PrepareStatement)(int32_t connKey, const wchar16 *sql)
 
 /* ---------- synchronization ---------- */
 
-typedef struct {
-	int16_t state, tableCount, tableIndex, tableID;
-	int32_t sentBytes, sentInserts, sentUpdates, sentDeletes, recvBytes, recvInserts, recvUpdates,
-		ignoredUpdates, recvDeletes, ignoredDeletes, truncateDeletes;
-	uint16_t flags;
-	int32_t currentDownloadRowCount, totalDownloadRowCount;
-	uint8_t pad[8];
-} sync_status;
-
 /* The listener: state, table index in the database (from 1), table count, table total, the sent
  * and received counts; true asks to cancel. */
 typedef BOOL32 (*progress_fn)(int16_t state, int32_t tableIndex, int32_t tableCount, int32_t tableTotal,
@@ -674,8 +665,8 @@ SQLCODE API(Con_Synchronize)(int32_t connKey, const wchar16 *userName, int32_t p
 {
 	ul_conn *c = conn_of(connKey);
 	if (!c) return SQLE_ULTRALITE_OBJ_CLOSED;
-	void *ds;
-	ULNativeConnGetSchema(c, &ds);
+	ul_dbschema *ds;
+	ULNativeConnGetSchema(c, (void **)&ds);
 	/* The mask: 0 the whole database, -1 every publication, else the publications of its bits. */
 	char *user = w2u(userName), *pubs = strdup("");
 	for (int p = 1; publicationMask && p <= 32; p++) {
@@ -691,7 +682,7 @@ SQLCODE API(Con_Synchronize)(int32_t connKey, const wchar16 *userName, int32_t p
 	sync_job j = { c, parms, ULNativeCallbackCreate(), 0 };
 	pthread_t t;
 	pthread_create(&t, NULL, sync_run, &j);
-	sync_status s;
+	ul_sync_status s;
 	wchar16 name[256];
 	int index = 1;
 	int32_t total = 0;
@@ -758,13 +749,11 @@ void API(SR_Get_Timestamp)(int32_t key, int32_t connKey, int64_t *v) { result *r
 
 /* ---------- database schema ---------- */
 
-typedef struct { ul_conn *conn; } dbschema;
-
-#define DS(connKey) ul_conn *c = conn_of(connKey); dbschema d = { c }; (void)d
+#define DS(connKey) ul_conn *c = conn_of(connKey); ul_dbschema d = { c }; (void)d
 int32_t API(DS_GetTableCount)(int32_t connKey) { DS(connKey); int32_t n = 0; if (c) ULNativeDatabaseSchemaGetTableCount(&d, &n); return n; }
 int32_t API(DS_GetPublicationCount)(int32_t connKey) { DS(connKey); int32_t n = 0; if (c) ULNativeDatabaseSchemaGetPublicationCount(&d, &n); return n; }
 
-static wchar16 *named(BOOL32 (*fn)(void *, int32_t, wchar16 *, int32_t), int32_t connKey, int32_t id, SQLCODE *code)
+static wchar16 *named(BOOL32 (*fn)(ul_dbschema *, int32_t, wchar16 *, int32_t), int32_t connKey, int32_t id, SQLCODE *code)
 {
 	DS(connKey);
 	wchar16 buf[512];
