@@ -12,7 +12,7 @@
  * Cursor_*, CS_*, PS_*) serve the classes 016 lacked, in the same style.
  * A schema file (SchemaParms) holds the engine's SQL statements (CREATE TABLE, CREATE INDEX,
  * CREATE PUBLICATION) separated by ';'. Applying it creates what is missing and rebuilds a table
- * whose columns changed, keeping the values of the columns that remain. */
+ * that exists to its new definition, keeping the values of the columns that remain. */
 #define _GNU_SOURCE
 #include "../ulengine/ulengine.h"
 #include <stdio.h>
@@ -398,22 +398,7 @@ static int statement_name(const char *sql, const char *kind, char *name, size_t 
 	return 1;
 }
 
-/* Column names of a table, joined by ", " and quoted. */
-static char *column_list(ul_conn *c, const char *table)
-{
-	sqlite3_stmt *st;
-	char *s = strdup("");
-	if (sqlite3_prepare_v2(c->db, "SELECT name FROM pragma_table_info(?)", -1, &st, NULL) != SQLITE_OK) return s;
-	sqlite3_bind_text(st, 1, table, -1, SQLITE_TRANSIENT);
-	while (sqlite3_step(st) == SQLITE_ROW) {
-		char *q = sqlite3_mprintf("%s%s\"%w\"", s, *s ? ", " : "", (const char *)sqlite3_column_text(st, 0));
-		free(s); s = strdup(q); sqlite3_free(q);
-	}
-	sqlite3_finalize(st);
-	return s;
-}
-
-/* Runs one statement of a schema file: an existing table whose columns differ is rebuilt. */
+/* Runs one statement of a schema file: a table that exists is rebuilt to its new definition. */
 static int apply_statement(ul_conn *c, const char *sql)
 {
 	char name[128];
@@ -423,22 +408,21 @@ static int apply_statement(ul_conn *c, const char *sql)
 		int ok = conn_begin_write(c) && sqlite3_exec(c->db, q, NULL, NULL, NULL) == SQLITE_OK && exec_sql(c, sql);
 		sqlite3_free(q);
 		if (ok) {
-			char *cols = column_list(c, old), *keep = strdup("");
+			/* The columns both definitions have, quoted and joined. */
 			sqlite3_stmt *st;
-			if (sqlite3_prepare_v2(c->db, "SELECT name FROM pragma_table_info(?) WHERE name IN (SELECT name FROM pragma_table_info(?))", -1, &st, NULL) == SQLITE_OK) {
+			char *keep = NULL;
+			if (sqlite3_prepare_v2(c->db, "SELECT group_concat('\"' || replace(name, '\"', '\"\"') || '\"', ', ') FROM pragma_table_info(?)"
+				" WHERE name IN (SELECT name FROM pragma_table_info(?))", -1, &st, NULL) == SQLITE_OK) {
 				sqlite3_bind_text(st, 1, name, -1, SQLITE_TRANSIENT);
 				sqlite3_bind_text(st, 2, old, -1, SQLITE_TRANSIENT);
-				while (sqlite3_step(st) == SQLITE_ROW) {
-					char *k = sqlite3_mprintf("%s%s\"%w\"", keep, *keep ? ", " : "", (const char *)sqlite3_column_text(st, 0));
-					free(keep); keep = strdup(k); sqlite3_free(k);
-				}
+				if (sqlite3_step(st) == SQLITE_ROW && sqlite3_column_text(st, 0)) keep = strdup((const char *)sqlite3_column_text(st, 0));
 				sqlite3_finalize(st);
 			}
-			q = sqlite3_mprintf("INSERT INTO \"%w\" (%s) SELECT %s FROM \"%w\"; DROP TABLE \"%w\"", name, keep, keep, old, old);
-			ok = !*keep || sqlite3_exec(c->db, q, NULL, NULL, NULL) == SQLITE_OK;
-			if (!*keep) { sqlite3_free(q); q = sqlite3_mprintf("DROP TABLE \"%w\"", old); ok = sqlite3_exec(c->db, q, NULL, NULL, NULL) == SQLITE_OK; }
+			char *copy = keep ? sqlite3_mprintf("INSERT INTO \"%w\" (%s) SELECT %s FROM \"%w\"", name, keep, keep, old) : NULL;
+			char *drop = sqlite3_mprintf("DROP TABLE \"%w\"", old);
+			ok = (!copy || sqlite3_exec(c->db, copy, NULL, NULL, NULL) == SQLITE_OK) && sqlite3_exec(c->db, drop, NULL, NULL, NULL) == SQLITE_OK;
 			if (!ok) ul_fail_sqlite(c, SQLITE_ERROR);
-			sqlite3_free(q); free(cols); free(keep);
+			sqlite3_free(copy); sqlite3_free(drop); free(keep);
 		}
 		free(old);
 		return ok;
@@ -679,27 +663,32 @@ SQLCODE API(Con_Synchronize)(int32_t connKey, const wchar16 *userName, int32_t p
 	char *text = xprintf("MobiLinkUid=%s;Publications=%s;", user ? user : "", publicationMask && !*pubs ? "-" : pubs);
 	wchar16 *parms = wdup(text);
 	free(user); free(pubs); free(text);
+	/* A table's number in the database, as the listener knows the tables. */
+	int32_t total = 0;
+	ULNativeDatabaseSchemaGetTableCount(ds, &total);
+	char **tables = calloc(total + 1, sizeof(char *));
+	for (int i = 0; i < total; i++) {
+		wchar16 tn[256];
+		ULNativeDatabaseSchemaGetTableName(ds, i + 1, tn, 256);
+		tables[i] = w2u(tn);
+	}
 	sync_job j = { c, parms, ULNativeCallbackCreate(), 0 };
 	pthread_t t;
 	pthread_create(&t, NULL, sync_run, &j);
 	ul_sync_status s;
 	wchar16 name[256];
 	int index = 1;
-	int32_t total = 0;
-	ULNativeDatabaseSchemaGetTableCount(ds, &total);
 	while (ULNativeSyncCallback(j.cb, &s, name, 256)) {
-		wchar16 tn[256];
-		for (int i = 1; name[0] && i <= total; i++) {
-			ULNativeDatabaseSchemaGetTableName(ds, i, tn, 256);
-			char *a = w2u(tn), *b = w2u(name);
-			if (strcasecmp(a, b) == 0) index = i;
-			free(a); free(b);
-		}
+		char *n = w2u(name);
+		for (int i = 0; *n && i < total; i++) if (strcasecmp(tables[i], n) == 0) index = i + 1;
+		free(n);
 		BOOL32 cancel = progress && progress(state_016(s.state), index, s.tableIndex + 1, s.tableCount,
 			s.sentBytes, s.sentInserts, s.sentUpdates, s.sentDeletes, s.recvBytes, s.recvInserts, s.recvUpdates, s.recvDeletes);
 		ULNativeSyncCallbackDone(j.cb, cancel);
 	}
 	pthread_join(t, NULL);
+	for (int i = 0; i < total; i++) free(tables[i]);
+	free(tables);
 	free(parms);
 	ULNativeDatabaseSchemaClose(ds);
 	ULNativeCallbackDestroy(j.cb);
