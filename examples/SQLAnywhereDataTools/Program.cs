@@ -71,6 +71,7 @@ static class Program
 		Show("procedures:", enumerator.EnumerateObjects("Procedure", null, new object[] { null, "datatools" }, null, null));
 		Show("columns of dt_rental:", enumerator.EnumerateObjects("TableColumn", null, new object[] { null, "datatools", "dt_rental" }, null, null));
 		Show("parameters of dt_raise:", enumerator.EnumerateObjects("ProcedureParameter", null, new object[] { null, "datatools", "dt_raise" }, null, null));
+		Show("primary key columns of dt_rental:", enumerator.EnumerateObjects("TableUniqueKeyColumn", null, new object[] { null, "datatools", "dt_rental" }, null, null));
 		Show("foreign keys of dt_rental:", enumerator.EnumerateObjects("TableForeignKey", null, new object[] { null, "datatools", "dt_rental" }, null, null));
 		var converter = (DataObjectIdentifierConverter)support.GetService(typeof(DataObjectIdentifierConverter));
 		Console.WriteLine("identifier of dt_rental.rent: {0}", converter.ConvertToString("TableColumn", new object[] { null, "datatools", "dt_rental", "rent" }));

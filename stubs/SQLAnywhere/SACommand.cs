@@ -74,9 +74,11 @@ namespace iAnywhere.Data.SQLAnywhere
 					// '?' markers take the parameters in order; otherwise they go by name.
 					for (int i = 0; i < inputs.Count; i++)
 						command.Parameters.Add(new NpgsqlParameter(markers > 0 ? "p" + (i + 1) : inputs[i].ServerName, inputs[i].ServerType) { Value = inputs[i].ServerValue });
+					// Asked for the schema, the server tells its columns' keys, nullability and base tables.
+					bool keyInfo = (behavior & (CommandBehavior.SchemaOnly | CommandBehavior.KeyInfo)) != 0;
 					SADataReader reader;
-					using (var inner = command.ExecuteReader())
-						reader = SADataReader.Read(inner);
+					using (var inner = command.ExecuteReader(keyInfo ? CommandBehavior.KeyInfo : CommandBehavior.Default))
+						reader = SADataReader.Read(inner, keyInfo);
 					reader.FillOutputs(parameters);
 					return reader;
 				}
@@ -89,7 +91,7 @@ namespace iAnywhere.Data.SQLAnywhere
 
 		static readonly Regex setOption = new Regex(@"^\s*set\s+(temporary\s+)?option\b", RegexOptions.IgnoreCase);
 		static readonly Regex currentSpecial = new Regex(@"\bcurrent\s+(timestamp|date|time|user)\b", RegexOptions.IgnoreCase);
-		static readonly Regex stringAlias = new Regex(@"\bas\s+'([^']*)'", RegexOptions.IgnoreCase);
+		static readonly Regex beforeAlias = new Regex(@"\bas\s+$", RegexOptions.IgnoreCase);
 		// A join, and what follows it up to the next join or clause: a key join when that has no ON or USING.
 		static readonly Regex joinSpan = new Regex(@"\bjoin\b(?<rest>(?:(?!\bjoin\b|\bwhere\b|\bgroup\s+by\b|\border\s+by\b|\bunion\b).)*)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 		static readonly Regex keyJoinAfter = new Regex(@"\b(natural|cross)\s+$", RegexOptions.IgnoreCase);
@@ -100,7 +102,6 @@ namespace iAnywhere.Data.SQLAnywhere
 		internal static string Rewrite(string sql, out bool noOp, out int marker)
 		{
 			noOp = setOption.IsMatch(sql);
-			sql = stringAlias.Replace(sql, m => "AS \"" + m.Groups[1].Value + "\"");
 			var parts = Regex.Split(sql, @"('(?:[^']|'')*'|""[^""]*"")");
 			string unquoted = string.Concat(parts.Where((part, i) => i % 2 == 0));
 			bool withoutFrom = !Regex.IsMatch(unquoted, @"\bfrom\b", RegexOptions.IgnoreCase) && fromLessSelect.IsMatch(unquoted);
@@ -118,6 +119,8 @@ namespace iAnywhere.Data.SQLAnywhere
 					part = joinSpan.Replace(part, m => !keyJoinAfter.IsMatch(text.Substring(0, m.Index)) && !onOrUsing.IsMatch(m.Groups["rest"].Value)
 						? "NATURAL JOIN" + m.Value.Substring(4) : m.Value);
 				}
+				else if (part[0] == '\'' && beforeAlias.IsMatch(parts[i - 1]))
+					part = "\"" + part.Substring(1, part.Length - 2).Replace("''", "'") + "\"";
 				result.Append(part);
 			}
 			marker = count;

@@ -17,6 +17,7 @@ namespace iAnywhere.Data.SQLAnywhere
 			public string[] Names;
 			public Type[] Types;
 			public string[] TypeNames;
+			public DataTable Schema;
 			public List<object[]> Rows = new List<object[]>();
 		}
 
@@ -30,7 +31,7 @@ namespace iAnywhere.Data.SQLAnywhere
 			RecordsAffected = recordsAffected;
 		}
 
-		internal static SADataReader Read(DbDataReader inner)
+		internal static SADataReader Read(DbDataReader inner, bool keyInfo)
 		{
 			var results = new List<Result>();
 			do
@@ -42,6 +43,7 @@ namespace iAnywhere.Data.SQLAnywhere
 					Names = Enumerable.Range(0, inner.FieldCount).Select(inner.GetName).ToArray(),
 					Types = Enumerable.Range(0, inner.FieldCount).Select(inner.GetFieldType).ToArray(),
 					TypeNames = Enumerable.Range(0, inner.FieldCount).Select(inner.GetDataTypeName).ToArray(),
+					Schema = keyInfo ? inner.GetSchemaTable() : null,
 				};
 				while (inner.Read())
 				{
@@ -116,7 +118,8 @@ namespace iAnywhere.Data.SQLAnywhere
 		public override IEnumerator GetEnumerator() => new DbEnumerator(this);
 
 		// A row per column, with the columns an adapter's FillSchema reads: its name, ordinal, .NET
-		// type and type name; nothing is known of keys or base tables.
+		// type and type name; its key, nullability and base table where the command asked the server
+		// for its schema (SchemaOnly or KeyInfo).
 		public override DataTable GetSchemaTable()
 		{
 			var table = new DataTable("SchemaTable");
@@ -138,6 +141,11 @@ namespace iAnywhere.Data.SQLAnywhere
 				foreach (string flag in new[] { "IsKey", "IsUnique", "IsReadOnly", "IsRowVersion", "IsAutoIncrement", "IsLong", "IsAliased", "IsExpression", "IsHidden", "IsIdentity" })
 					row[flag] = false;
 				row["AllowDBNull"] = true;
+				DataRow server = Current.Schema?.Rows[i];
+				if (server != null)
+					foreach (string name in new[] { "IsKey", "AllowDBNull", "BaseColumnName", "BaseTableName", "BaseSchemaName" })
+						if (!(server[name] is DBNull))
+							row[name] = server[name];
 				table.Rows.Add(row);
 			}
 			return table;

@@ -1,7 +1,7 @@
 // Stand-in for the IDE's automation object EnvDTE.DTE, which can't be had here. The installers
-// create it through Interaction.CreateObject with the ProgId of an IDE version; it keeps the
-// toolbox in a small state file (ToolBoxState.cs) so that a later run sees what an earlier one
-// did. As a program, this assembly stands in for the IDE's executable (FileName): it prints the
+// create it through Interaction.CreateObject with the ProgId of an IDE version; it keeps that
+// version's toolbox in a small state file (ToolBoxState.cs) so that a later run sees what an
+// earlier one did. As a program, this assembly stands in for the IDE's executable (FileName): it prints the
 // arguments it was started with. It serves both automation interfaces (DTE, _DTE) and names the
 // registry root under which packages keep their options, its main window (no handle) and the
 // opening of files. Members that no program calls throw
@@ -13,15 +13,23 @@ using EnvDTE;
 namespace VisualStudio
 {
 	[ProgId("VisualStudio.DTE.8.0")]
-	public class DTE80 : Ide { }
+	public class DTE80 : Ide { public DTE80() : base("8.0") { } }
 
 	[ProgId("VisualStudio.DTE.9.0")]
-	public class DTE90 : Ide { }
+	public class DTE90 : Ide { public DTE90() : base("9.0") { } }
 
+	// Each version has its own registry root and toolbox.
 	public abstract class Ide : DTE, _DTE
 	{
 		public const string ToolBoxWindow = "{B1E99781-AB81-11D0-B683-00AA00A3EE26}";
-		readonly ToolBoxState toolBox = new ToolBoxState();
+		readonly string version;
+		readonly ToolBoxState toolBox;
+
+		protected Ide(string version)
+		{
+			this.version = version;
+			toolBox = new ToolBoxState(version);
+		}
 
 		static int Main(string[] args)
 		{
@@ -91,7 +99,7 @@ namespace VisualStudio
 		public Macros Macros => throw Unsupported;
 		public object ActiveSolutionProjects => throw Unsupported;
 		public DTE MacrosIDE => throw Unsupported;
-		public string RegistryRoot => @"Software\Microsoft\VisualStudio\8.0";
+		public string RegistryRoot => @"Software\Microsoft\VisualStudio\" + version;
 		public DTE Application => this;
 		public ContextAttributes ContextAttributes => throw Unsupported;
 		public SourceControl SourceControl => throw Unsupported;

@@ -1,7 +1,8 @@
-// Part of the IDE stand-in: the toolbox (EnvDTE.ToolBox, its tabs and items), kept in a state
-// file so that every run of a program sees the toolbox as the runs before left it. The file is
-// named by the environment variable DEVENV_TOOLBOX, else toolbox.txt beside this assembly; a
-// line per item: tab, name and data separated by tabs (a tab with no items has a line of its own).
+// Part of the IDE stand-in: the toolbox (EnvDTE.ToolBox, its tabs and items) of one IDE version,
+// kept in a state file so that every run of a program sees the toolbox as the runs before left
+// it. The environment variable DEVENV_TOOLBOX, else toolbox.txt beside this assembly, names the
+// file, and the version goes before its extension (toolbox.9.0.txt); a line per item: tab, name
+// and data separated by tabs (a tab with no items has a line of its own).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,12 +14,14 @@ namespace VisualStudio
 {
 	public class ToolBoxState : ToolBox
 	{
-		readonly string file = Environment.GetEnvironmentVariable("DEVENV_TOOLBOX")
-			?? Path.Combine(Path.GetDirectoryName(typeof(ToolBoxState).Assembly.Location), "toolbox.txt");
+		readonly string file;
 		internal readonly List<Tab> Tabs = new List<Tab>();
 
-		public ToolBoxState()
+		public ToolBoxState(string version)
 		{
+			file = Environment.GetEnvironmentVariable("DEVENV_TOOLBOX")
+				?? Path.Combine(Path.GetDirectoryName(typeof(ToolBoxState).Assembly.Location), "toolbox.txt");
+			file = Path.ChangeExtension(file, version + Path.GetExtension(file));
 			if (!File.Exists(file))
 				return;
 			foreach (var fields in File.ReadAllLines(file).Select(line => line.Split('\t')))

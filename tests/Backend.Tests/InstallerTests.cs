@@ -85,18 +85,20 @@ namespace Backend.Tests
 		[Fact]
 		public void ToolboxSetupAddsDataItemsOnceAndRemovesThem()
 		{
-			var state = Path.Combine(TestEnvironment.NewFolder(), "toolbox.txt");
-			Environment.SetEnvironmentVariable("DEVENV_TOOLBOX", state);
+			string dir = TestEnvironment.NewFolder();
+			Environment.SetEnvironmentVariable("DEVENV_TOOLBOX", Path.Combine(dir, "toolbox.txt"));
 			const string setup = "iAnywhere.Data.AsaClient.Setup.AsaClientInstaller, iAnywhere.Data.AsaClient.Setup";
 
 			RunMain(setup, "/i", "/s", "/a", "9.0.2.3000", "/v", "8.0");
 			RunMain(setup, "/i", "/s", "/a", "9.0.2.3000", "/v", "8.0");
-			var lines = File.ReadAllLines(state);
+			RunMain(setup, "/i", "/s", "/a", "9.0.2.3000", "/v", "9.0");
+			var lines = File.ReadAllLines(Path.Combine(dir, "toolbox.8.0.txt"));
 			Assert.Equal(3, lines.Length);
 			Assert.Equal("Data\tAsaConnection\tiAnywhere.Data.AsaClient.AsaConnection, iAnywhere.Data.AsaClient, Version=9.0.2.3000, Culture=neutral, PublicKeyToken=f222fc4333e0d400", lines[1]);
 
 			RunMain(setup, "/u", "/s", "/a", "9.0.2.3000", "/v", "8.0");
-			Assert.Equal(new[] { "Data" }, File.ReadAllLines(state));
+			Assert.Equal(new[] { "Data" }, File.ReadAllLines(Path.Combine(dir, "toolbox.8.0.txt")));
+			Assert.Equal(lines, File.ReadAllLines(Path.Combine(dir, "toolbox.9.0.txt")));
 		}
 
 		[Fact]

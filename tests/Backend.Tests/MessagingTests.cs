@@ -122,12 +122,12 @@ namespace Backend.Tests
 			mgr.PutMessage(queue, grace);
 
 			Assert.Null(mgr.GetMessageBySelectorNoWait(queue, "customer = 'Linus'"));
-			// The embedded engine's stand-in compares property values with numbers as text.
-			IEnumerator browsed = mgr.BrowseMessagesBySelector("customer = '" + queue + "'" + (type == "sqlanywhere" ? " and amount > 6.5" : ""));
+			IEnumerator browsed = mgr.BrowseMessagesBySelector("customer = '" + queue + "' and amount > 6.5");
 			Assert.True(browsed.MoveNext());
 			Assert.Equal(grace.MessageID, ((QAMessage)browsed.Current).MessageID);
 			Assert.False(browsed.MoveNext());
-			var got = (QATextMessage)mgr.GetMessageBySelectorNoWait(queue, "customer <> 'Ada'");
+			Assert.Null(mgr.GetMessageBySelectorNoWait(queue, "amount > 7"));
+			var got = (QATextMessage)mgr.GetMessageBySelectorNoWait(queue, "customer <> 'Ada' and amount = 7");
 			Assert.Equal("second", got.Text);
 			mgr.Close();
 		}

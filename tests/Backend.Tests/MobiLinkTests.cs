@@ -92,7 +92,8 @@ namespace Backend.Tests
 		[Fact]
 		public void DownloadParametersAreConvertedAndChecked()
 		{
-			IntPtr sync = Load(Schema.Replace("column name VARCHAR null", "column name VARCHAR") + "insert 7 | kept | NULL | NULL | NULL | NULL | NULL | NULL | NULL\n");
+			IntPtr sync = Load(Schema.Replace("column name VARCHAR null", "column name VARCHAR") + "column flag BIT null\n" +
+				"insert 7 | kept | NULL | NULL | NULL | NULL | NULL | NULL | NULL | 1\n");
 			var download = new MLDownloadData(1, Tables(sync, false));
 			DownloadTableData table = download.GetDownloadTableByName("t");
 			IDbCommand upsert = table.GetUpsertCommand();
@@ -104,6 +105,7 @@ namespace Backend.Tests
 			p("day").Value = new DateTime(2026, 2, 3);
 			p("uid").Value = new Guid("00112233-4455-6677-8899-aabbccddeeff");
 			p("small").Value = 100;
+			p("flag").Value = false;
 			Assert.Equal(1, upsert.ExecuteNonQuery());
 			Assert.Throws<SystemException>(() => p("name").Value = null);
 			p("name").Value = 7;
@@ -114,6 +116,7 @@ namespace Backend.Tests
 				p(name).Value = null;
 			p("id").Value = 7;
 			p("name").Value = "kept";
+			p("flag").Value = true;
 			Assert.Equal(0, upsert.ExecuteNonQuery());
 			Assert.Throws<FormatException>(() => p("day").Value = "2026-02-03");
 			Assert.Throws<FormatException>(() => p("id").Value = "forty");
@@ -124,7 +127,7 @@ namespace Backend.Tests
 			((IDataParameter)delete.Parameters[0]).Value = 9;
 			delete.ExecuteNonQuery();
 			Assert.Equal(new[] {
-				"upsert t: 42 | 7 | NULL | 1.25 | 2026-02-03 04:05:06.007 | 2026-02-03 | NULL | 00112233-4455-6677-8899-aabbccddeeff | 100",
+				"upsert t: 42 | 7 | NULL | 1.25 | 2026-02-03 04:05:06.007 | 2026-02-03 | NULL | 00112233-4455-6677-8899-aabbccddeeff | 100 | 0",
 				"delete t: 9" }, Native.DownloadRows(sync, 0, "t"));
 		}
 

@@ -61,7 +61,7 @@ namespace Backend.Tests
 				conn.Open();
 				foreach (string sql in new[] { "DROP SCHEMA IF EXISTS dt_tests CASCADE", "DROP SCHEMA IF EXISTS dbo CASCADE", "CREATE SCHEMA dt_tests", "CREATE SCHEMA dbo",
 						"CREATE TABLE dbo.dt_system (id INTEGER)",
-						"CREATE TABLE dt_tests.tenant (id INTEGER PRIMARY KEY, name VARCHAR(40) NOT NULL)",
+						"CREATE TABLE dt_tests.tenant (id INTEGER, region CHAR(2), name VARCHAR(40) NOT NULL, PRIMARY KEY (id, region))",
 						"CREATE VIEW dt_tests.names AS SELECT name FROM dt_tests.tenant",
 						"CREATE PROCEDURE dt_tests.rename(who integer, newname varchar) AS $$ UPDATE dt_tests.tenant SET name = newname WHERE id = who $$ LANGUAGE sql" })
 					new SACommand(sql, conn).ExecuteNonQuery();
@@ -71,7 +71,9 @@ namespace Backend.Tests
 			Assert.Equal(new[] { "tenant" }, Names(enumerator.EnumerateObjects("Table", null, new object[] { null, "dt_tests" }, null, null), "Name"));
 			Assert.Equal(new[] { "names" }, Names(enumerator.EnumerateObjects("View", null, new object[] { null, "dt_tests" }, null, null), "Name"));
 			Assert.Equal(new[] { "rename" }, Names(enumerator.EnumerateObjects("Procedure", null, new object[] { null, "dt_tests" }, null, null), "Name"));
-			Assert.Equal(new[] { "id", "name" }, Names(enumerator.EnumerateObjects("TableColumn", null, new object[] { null, "dt_tests", "tenant" }, null, null), "Name"));
+			Assert.Equal(new[] { "id", "region", "name" }, Names(enumerator.EnumerateObjects("TableColumn", null, new object[] { null, "dt_tests", "tenant" }, null, null), "Name"));
+			Assert.Single(Names(enumerator.EnumerateObjects("TableUniqueKey", null, new object[] { null, "dt_tests", "tenant" }, null, null), "Name"));
+			Assert.Equal(new[] { "id", "region" }, Names(enumerator.EnumerateObjects("TableUniqueKeyColumn", null, new object[] { null, "dt_tests", "tenant" }, null, null), "Name"));
 			Assert.Equal(new[] { "who", "newname" }, Names(enumerator.EnumerateObjects("ProcedureParameter", null, new object[] { null, "dt_tests", "rename" }, null, null), "Name"));
 
 			// The option page's "show system objects", kept under the IDE's registry root.

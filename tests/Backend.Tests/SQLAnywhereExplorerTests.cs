@@ -15,7 +15,7 @@ using SAConnection = iAnywhere.Data.SQLAnywhere.SAConnection;
 
 namespace Backend.Tests
 {
-	// 007's package sited on the IDE stand-in (stubs/VisualStudio), with its data source and editor
+	// 007's package sited on the IDE stand-in (stubs/VisualStudioHost), with its data source and editor
 	// registered as an install leaves them, on one thread that stays the IDE's UI thread.
 	static class SitedPackage
 	{
@@ -34,13 +34,7 @@ namespace Backend.Tests
 			Run(() =>
 			{
 				var host = new VisualStudio.Host();
-				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(host.Dte.RegistryRoot + @"\Packages\" + GuidList.guidVSPackagePkg.ToString("B") + @"\DataSources\SQL Anywhere"))
-				{
-					key.SetValue("CodeBase", typeof(SAPackage).Assembly.FullName);
-					key.SetValue("DataObjectFactory", typeof(SADataObjectFactory).FullName);
-				}
-				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(host.Dte.RegistryRoot + @"\Editors\" + GuidList.guidEditorFactory.ToString("B") + @"\Extensions"))
-					key.SetValue("saqr", 0x28);
+				SQLAnywhereExplorerTests.Register(host.Dte.RegistryRoot);
 				package = new SAPackage();
 				((IVsPackage)package).SetSite(host);
 				Assert.NotNull(package.DTE);
@@ -71,15 +65,29 @@ namespace Backend.Tests
 
 	public class SQLAnywhereExplorerTests
 	{
+		// What an install leaves: the package's data source and its editor's file extension.
+		internal static void Register(string registryRoot)
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(registryRoot + @"\Packages\" + GuidList.guidVSPackagePkg.ToString("B") + @"\DataSources\SQL Anywhere"))
+			{
+				key.SetValue("CodeBase", typeof(SAPackage).Assembly.FullName);
+				key.SetValue("DataObjectFactory", typeof(SADataObjectFactory).FullName);
+			}
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(registryRoot + @"\Editors\" + GuidList.guidEditorFactory.ToString("B") + @"\Extensions"))
+				key.SetValue("saqr", 0x28);
+		}
+
 		static void Command(uint id)
 		{
 			var commands = (IMenuCommandService)((IServiceProvider)SitedPackage.Package).GetService(typeof(IMenuCommandService));
 			commands.FindCommand(new CommandID(GuidList.guidVSPackageCmdSet, Convert.ToInt32(id))).Invoke();
 		}
 
-		// The explorer's tree, through the explorer command.
+		// The explorer's tree, through the explorer command, with what the installers' tests remove
+		// registered again.
 		static SETreeNodeConnections Explorer()
 		{
+			Register(((EnvDTE._DTE)SitedPackage.Package.DTE).RegistryRoot);
 			Command(PkgCmdIDList.mnuCmdTSSaExp);
 			return SitedPackage.Package.SAExplorerToolWindow.SAExplorer.Connections;
 		}

@@ -4,7 +4,8 @@
  * type, nullable, primary key), the uploaded inserts, deletes and updates (old and new values),
  * the last download time, and the download rows a script adds (upserts and deletes). A download
  * upsert equal to a row the remote uploaded is filtered out, as the server does. Values are kept
- * as text (binary as bytes), in the form the download setters write them. Strings cross as UTF-8 (LPStr) or UTF-16 (LPWStr); BOOL is 4 bytes.
+ * as text (binary as bytes), in the form the download setters write them (a bit string without
+ * its leading zeros). Strings cross as UTF-8 (LPStr) or UTF-16 (LPWStr); BOOL is 4 bytes.
  *
  * The file, one item per line ('#' starts a comment):
  *   table <name>
@@ -115,6 +116,13 @@ static void normalize(column *c, value *v)
 		parse_stamp(v->data, &y, &m, &d, &h, &mi, &s, &ms, &zh, &zm);
 		snprintf(buf, sizeof buf, "%04d-%02d-%02d %02d:%02d:%02d.%03d %c%02d:%02d", y, m, d, h, mi, s, ms, zh < 0 || zm < 0 ? '-' : '+', abs(zh), abs(zm));
 		break;
+	case DA_BIT: { /* a bit string ("00000001", as 001 writes one): its value, without leading zeros */
+		size_t z = strspn(v->data, "0");
+		if (z && !v->data[z]) z--;
+		memmove(v->data, v->data + z, v->len - z + 1);
+		v->len -= z;
+		return;
+	}
 	default: return;
 	}
 	set_text(v, buf, strlen(buf));
@@ -478,6 +486,7 @@ EXPORT BOOL32 native_SetColCSWChar(int ti, void *data, int c, const wchar16 *v, 
 {
 	char *s = from_utf16(v, size);
 	set_text(pending(data, ti, c), s, strlen(s));
+	normalize(&TABLE(data, ti)->cols[c], pending(data, ti, c));
 	free(s);
 	return 1;
 }

@@ -466,7 +466,7 @@ char *translate_sql(ul_conn *c, const char *sql, char **special)
 	}
 	buf_t b = { 0 };
 	char table[256] = "", column[256] = "";
-	int create_table = 0, depth = 0, at_col_start = 0, char_col = 0, nocase = 0;
+	int create_table = 0, depth = 0, at_col_start = 0, char_col = 0, nocase = 0, between = 0;
 	long long top = -1, start = 1;
 	int n = words_at(p, "create table");
 	if (n) {
@@ -554,6 +554,26 @@ char *translate_sql(ul_conn *c, const char *sql, char **special)
 				while (isspace((unsigned char)*q)) q++;
 				int m = words_at(q, "start at");
 				if (m) { start = strtoll(q + m, &e, 10); q = e; }
+				p = q;
+				continue;
+			}
+		}
+		if (!create_table && (isdigit((unsigned char)*p) || ((*p == '-' || *p == '+') && isdigit((unsigned char)p[1])))
+			&& (p == sql || !(is_ident(p[-1]) || p[-1] == '.'))) {
+			/* A number compared with a value (by an operator or BETWEEN): the engine converts the
+			 * value (a string) to a number, as SQLite does for an operand of NUMERIC affinity. */
+			const char *q = p + !isdigit((unsigned char)*p), *r;
+			while (isdigit((unsigned char)*q) || *q == '.') q++;
+			size_t k = b.len;
+			while (k && isspace((unsigned char)b.s[k - 1])) k--;
+			for (r = q; isspace((unsigned char)*r); r++) ;
+			int before = k && strchr("=<>", b.s[k - 1]), after = *r && strchr("=<>!", *r) && isdigit((unsigned char)*p);
+			if (k >= 7 && (k == 7 || !is_ident(b.s[k - 8])) && words_at(b.s + k - 7, "between")) before = between = 1;
+			else if (between && k >= 4 && !is_ident(b.s[k - 4]) && words_at(b.s + k - 3, "and")) before = 1, between = 0;
+			if (!is_ident(*q) && (before || after)) {
+				buf_puts(&b, "CAST(");
+				buf_put(&b, p, q - p);
+				buf_puts(&b, " AS NUMERIC)");
 				p = q;
 				continue;
 			}
