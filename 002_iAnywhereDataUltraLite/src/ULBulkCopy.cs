@@ -379,10 +379,22 @@ namespace iAnywhere.Data.UltraLite {
 							trans.Commit();
 							trans = i < source.Length - 1 ? _conn.BeginTransaction() : null;
 						}
+						else
+						{
+							// Without a transaction of the caller's, each batch commits as every
+							// other write does.
+							_conn.AutoCommit();
+						}
 					}
 
 					insertedRowCount++;
 				}
+
+				// A last row left out by its state reaches no commit check above.
+				if (trans != null)
+					trans.Commit();
+				else if ((_options & ULBulkCopyOptions.UseInternalTransaction) == 0)
+					_conn.AutoCommit();
 			}
 			catch (Exception)
 			{

@@ -27,14 +27,16 @@ namespace iAnywhere.VSPackage.UltraLite
 			return component is IDbDataAdapter;
 		}
 
+		// By the component's property descriptor: an adapter's typed command properties (ULDataAdapter's)
+		// hide the base class's of the same name.
 		public static object GetAdapterCommand(object adapter, string commandName)
 		{
-			return adapter.GetType().GetProperty(commandName).GetValue(adapter, null);
+			return TypeDescriptor.GetProperties(adapter)[commandName].GetValue(adapter);
 		}
 
 		public static void SetAdapterCommand(object adapter, object command, string commandName)
 		{
-			adapter.GetType().GetProperty(commandName).SetValue(adapter, command, null);
+			TypeDescriptor.GetProperties(adapter)[commandName].SetValue(adapter, command);
 		}
 
 		public static bool IsCommand(object component)

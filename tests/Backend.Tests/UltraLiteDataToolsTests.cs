@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Design;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
@@ -116,6 +119,50 @@ namespace Backend.Tests
 			Assert.Equal("rentals.udb", dialog.Controls.Find("comboBoxDBF", true)[0].Text);
 			user.Text = "admin";
 			Assert.Equal("admin", properties["UserID"]);
+		}
+
+		// A design container: removing a component disposes its designer first, as the designer host does.
+		class DesignContainer : System.ComponentModel.Container
+		{
+			readonly Dictionary<IComponent, ComponentDesigner> designers = new Dictionary<IComponent, ComponentDesigner>();
+
+			public void Add(IComponent component, string name, ComponentDesigner designer)
+			{
+				Add(component, name);
+				designer.Initialize(component);
+				designers[component] = designer;
+			}
+
+			public override void Remove(IComponent component)
+			{
+				if (designers.TryGetValue(component, out ComponentDesigner designer))
+					designer.Dispose();
+				base.Remove(component);
+			}
+		}
+
+		[Fact]
+		public void DesignersRemoveAnAdaptersCommandsAndClearARemovedOne()
+		{
+			// An adapter with its three hidden commands and a command of the user's as its update command.
+			var container = new DesignContainer();
+			var adapter = new ULDataAdapter();
+			container.Add(adapter, "ulDataAdapter1", new DataAdapterDesigner());
+			var user = new ULCommand("UPDATE tenant SET name = ? WHERE id = ?");
+			adapter.UpdateCommand = user;
+			container.Add(user, "ulCommand1", new CommandDesigner());
+			foreach (string name in new[] { "Select", "Insert", "Delete" })
+			{
+				var command = new ULCommand { DesignTimeVisible = false };
+				Utility.SetAdapterCommand(adapter, command, name + "Command");
+				container.Add(command, "ul" + name + "Command1", new CommandDesigner());
+			}
+
+			container.Remove(user);
+			Assert.Null(adapter.UpdateCommand);
+			Assert.NotNull(adapter.SelectCommand);
+			container.Remove(adapter);
+			Assert.Empty(container.Components);
 		}
 	}
 }

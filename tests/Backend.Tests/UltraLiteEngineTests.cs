@@ -158,19 +158,33 @@ namespace Backend.Tests
 		[Fact]
 		public void BulkCopyWritesMappedColumns()
 		{
-			using (var conn = Open(NewDatabase(), Tenant))
+			string cs = NewDatabase();
+			var source = new DataTable();
+			source.Columns.Add("who", typeof(string));
+			source.Rows.Add("Ada");
+			source.Rows.Add("Grace");
+			// Left out by its state, the last row reaches no commit of a batch.
+			source.Rows.Add("Linus").AcceptChanges();
+			using (var conn = Open(cs, Tenant))
 			{
-				var source = new DataTable();
-				source.Columns.Add("who", typeof(string));
-				source.Rows.Add("Ada");
-				source.Rows.Add("Grace");
-				using (var bulk = new ULBulkCopy(conn, ULBulkCopyOptions.UseInternalTransaction, null) { DestinationTableName = "tenant" })
+				void Copy(ULBulkCopyOptions options, ULTransaction transaction)
 				{
-					bulk.ColumnMappings.Add(new ULBulkCopyColumnMapping("who", "name"));
-					bulk.WriteToServer(source);
+					using (var bulk = new ULBulkCopy(conn, options, transaction) { DestinationTableName = "tenant" })
+					{
+						bulk.ColumnMappings.Add(new ULBulkCopyColumnMapping("who", "name"));
+						bulk.WriteToServer(source, DataRowState.Added);
+					}
 				}
-				Assert.Equal(2, new ULCommand("SELECT count(*) FROM tenant", conn).ExecuteScalar());
+				Copy(ULBulkCopyOptions.UseInternalTransaction, null);
+				Copy(ULBulkCopyOptions.Default, null);
+				// A copy in the caller's transaction is left to it.
+				ULTransaction caller = conn.BeginTransaction();
+				Copy(ULBulkCopyOptions.Default, caller);
+				Assert.Equal(6, new ULCommand("SELECT count(*) FROM tenant", conn, caller).ExecuteScalar());
+				caller.Rollback();
 			}
+			using (var conn = Open(cs))
+				Assert.Equal(4, new ULCommand("SELECT count(*) FROM tenant", conn).ExecuteScalar());
 		}
 
 		[Fact]
