@@ -325,8 +325,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 								DataObjectFactory factory = Utility.CreateDataObjectFactory(dataSourceInfo);
 								Connection conn = factory.CreateConnection(connString);
 								conn.Name = displayName;
-								SETreeNodeConnection treeNode = new SETreeNodeConnection(Package, conn, dataSourceInfo);
-								treeNode.Id = connectionId;
+								SETreeNodeConnection treeNode = new SETreeNodeConnection(Package, conn, dataSourceInfo, connectionId);
 								Nodes.Add(treeNode);
 							}// if
 						}// if
@@ -403,8 +402,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 					key.SetValue("DataSource", dataSourceInfo.Name);
 					key.SetValue("DisplayName", uniqueName);
 				}// if
-				SETreeNodeConnection node2 = new SETreeNodeConnection(Package, conn, dataSourceInfo);
-				node2.Id = cxnId;
+				SETreeNodeConnection node2 = new SETreeNodeConnection(Package, conn, dataSourceInfo, cxnId);
 				Nodes.Add(node2);
 				node2.OpenConnection();
 				Expand();
@@ -455,8 +453,10 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 		#endregion
 
 		#region Constructors/Destructors
-		public SETreeNodeConnection(SAPackage package, Connection conn, DataSourceInfo dataSourceInfo) : base(conn.Name, SETreeNodeImage.ConnectionClosed, SETreeNodeImage.ConnectionClosed, package, conn)
+		// The saved owner filter is read under id, so it is given here rather than set afterwards.
+		public SETreeNodeConnection(SAPackage package, Connection conn, DataSourceInfo dataSourceInfo, string id) : base(conn.Name, SETreeNodeImage.ConnectionClosed, SETreeNodeImage.ConnectionClosed, package, conn)
 		{
+			Id = id;
 			_dataSourceInfo = dataSourceInfo;
 			MenuItems = new SEContextMenuItem[] {
 				SEContextMenuItem.Filter,
@@ -501,16 +501,6 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 					}// if
 				}// if
 			}// if
-			// With no saved owners, the filter is the Ids of the connection's default users.
-			if(_ownersFilter == null || _ownersFilter.Length < 1)
-			{
-				object[] users = conn.GetDefaultUsers();
-				_ownersFilter = new string[users.Length];
-				for(int i = 0; i < _ownersFilter.Length; i++)
-				{
-					_ownersFilter[i] = ((User)users[i]).Id;
-				}// for
-			}// if
 		}// SETreeNodeConnection
 		#endregion
 
@@ -551,7 +541,7 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 			{
 				// The filter form gets this connection, so it is opened first.
 				OpenConnection();
-				FilterForm dlg = new FilterForm(Connection, _ownersFilter);
+				FilterForm dlg = new FilterForm(Connection, OwnersFilter);
 				DialogResult ret = dlg.ShowDialog(iAnywhere.VSIntegration.SQLAnywhere.VSMainWin.CreateInstance(Package.DTE));
 				if(ret == DialogResult.OK)
 				{
@@ -634,7 +624,22 @@ namespace iAnywhere.VSPackage.SQLAnywhere
 
 		public string[] OwnersFilter
 		{
-			get { return _ownersFilter; }
+			get
+			{
+				// With no saved owners, the filter is the Ids of the connection's default users,
+				// asked of the connection only when it is needed: a saved connection that can't be
+				// opened is still listed.
+				if(_ownersFilter == null || _ownersFilter.Length < 1)
+				{
+					object[] users = Connection.GetDefaultUsers();
+					_ownersFilter = new string[users.Length];
+					for(int i = 0; i < _ownersFilter.Length; i++)
+					{
+						_ownersFilter[i] = ((User)users[i]).Id;
+					}// for
+				}// if
+				return _ownersFilter;
+			}
 		}// OwnersFilter
 
 		private void SaveOwners()

@@ -109,6 +109,41 @@ namespace iAnywhere.Data.SQLAnywhere
             }
         }
 
+        public override bool ContainsKey(string keyword)
+        {
+            return base.ContainsKey(StoredKeyword(keyword));
+        }
+
+        public override bool Remove(string keyword)
+        {
+            return base.Remove(StoredKeyword(keyword));
+        }
+
+        public override bool TryGetValue(string keyword, out object value)
+        {
+            return base.TryGetValue(StoredKeyword(keyword), out value);
+        }
+
+        /// <summary>
+        /// The keyword under which the option is kept, whichever of its names is given; any other
+        /// keyword as it is.
+        /// </summary>
+        private string StoredKeyword(string keyword)
+        {
+            ConnectionOptions option = FindOption(keyword);
+            if (option != null)
+            {
+                foreach (string name in new string[] { option.Key, option.ShortName, option.AltName })
+                {
+                    if (name != null && base.ContainsKey(name))
+                    {
+                        return name;
+                    }
+                }
+            }
+            return keyword;
+        }
+
         private static object ToOptionType(ConnectionOptions option, object value)
         {
             return option.Type == ConnectionOptionType.Int32 ? (object)Convert.ToInt32(value, CultureInfo.InvariantCulture) : value;

@@ -160,6 +160,31 @@ namespace Backend.Tests
 		});
 
 		[Fact]
+		public void ExplorerOpenedAgainKeepsAFilterAndListsAConnectionThatFailsToOpen() => SitedPackage.Run(() =>
+		{
+			SETreeNodeConnection filtered = AddConnection(TestEnvironment.ConnectionString);
+			WhenShown<FilterForm>(dialog => {
+				CheckedListBox owners = All(dialog).OfType<CheckedListBox>().First();
+				for (int i = 0; i < owners.Items.Count; i++)
+					owners.SetItemChecked(i, i == 0);
+				((Button)dialog.AcceptButton).PerformClick();
+			});
+			filtered.OnMenuClick(SEContextMenuItem.Filter);
+			// A saved connection whose password the server now refuses.
+			SETreeNodeConnection refused = AddConnection(TestEnvironment.ConnectionString);
+			using (RegistryKey key = Utility.OpenConnectionSubKey(SitedPackage.Package.DTE, refused.Id))
+				key.SetValue("ConnectionString", TestEnvironment.ConnectionString.Replace("PWD=sql", "PWD=wrong"));
+
+			var again = new SAExplorer(SitedPackage.Package).Connections.Nodes.Cast<SETreeNodeConnection>().ToDictionary(node => node.Id);
+			Assert.Single(again[filtered.Id].OwnersFilter);
+			Assert.Equal(filtered.OwnersFilter, again[filtered.Id].OwnersFilter);
+			again[refused.Id].Load();
+			Assert.False(again[refused.Id].Connection.IsOpen());
+			filtered.OnMenuClick(SEContextMenuItem.DeleteConnection);
+			refused.OnMenuClick(SEContextMenuItem.DeleteConnection);
+		});
+
+		[Fact]
 		public void AConnectionThatFailsToOpenKeepsTheDialogAndAddsNothing() => SitedPackage.Run(() =>
 		{
 			string message = null;

@@ -17,6 +17,11 @@ namespace Backend.Tests
 			Assert.Equal("demo", builder["ServerName"]);
 			builder["ENG"] = "other";
 			Assert.Equal("UID=dba;PWD=sql;ENG=other", builder.ConnectionString);
+			// Any of an option's names finds it.
+			Assert.True(builder.ContainsKey("UserID") && builder.TryGetValue("ServerName", out object server) && (string)server == "other");
+			Assert.True(builder.Remove("Password"));
+			Assert.False(builder.ContainsKey("PWD"));
+			Assert.Equal("UID=dba;ENG=other", builder.ConnectionString);
 
 			builder = new SAConnectionStringBuilder("UserID=dba;Password=sql");
 			Assert.Equal("UserID", builder.GetKeyword("UserID"));
