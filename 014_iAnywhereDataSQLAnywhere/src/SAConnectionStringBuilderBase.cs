@@ -69,15 +69,8 @@ namespace iAnywhere.Data.SQLAnywhere
         protected object GetPropertyValue(string key)
         {
             ConnectionOptions option = _options[key];
-            foreach (string name in new string[] { option.Key, option.ShortName, option.AltName })
-            {
-                object value;
-                if (name != null && base.TryGetValue(name, out value))
-                {
-                    return ToOptionType(option, value);
-                }
-            }
-            return option.DefaultValue;
+            object value;
+            return base.TryGetValue(StoredKeyword(option.Key), out value) ? ToOptionType(option, value) : option.DefaultValue;
         }
 
         public override object this[string keyword]
