@@ -87,20 +87,24 @@ create or replace function ml_qa_user_group.ml_qa_get_global_property(prop citex
 create or replace function ml_qa_user_group.ml_qa_get_object_prop(o citext, p citext) returns citext language sql stable as
   $$ select ml_qa_user_group.ml_qa_get_global_property(cast(o || '.' || p as citext)) $$;
 
--- Property values are text; a selector compares them with numbers as numbers.
-create or replace function ml_qa_user_group.text_numeric_cmp(a text, b numeric) returns integer language sql immutable as
+-- Property values are text; a selector compares them with numbers, and reckons with them, as
+-- numbers. A missing property (NULL) compares as unknown.
+create or replace function ml_qa_user_group.text_numeric_cmp(a text, b numeric) returns integer language sql immutable strict as
   $$ select case when a::numeric < b then -1 when a::numeric > b then 1 else 0 end $$;
-create or replace function ml_qa_user_group.numeric_text_cmp(a numeric, b text) returns integer language sql immutable as
+create or replace function ml_qa_user_group.numeric_text_cmp(a numeric, b text) returns integer language sql immutable strict as
   $$ select -ml_qa_user_group.text_numeric_cmp(b, a) $$;
 do $$
-declare op text;
+declare op text; arith boolean;
 begin
-  foreach op in array array['=', '<>', '<', '>', '<=', '>='] loop
+  foreach op in array array['=', '<>', '<', '>', '<=', '>=', '+', '-', '*', '/'] loop
+    arith := op in ('+', '-', '*', '/');
     if not exists (select 1 from pg_operator where oprname = op and oprleft = 'text'::regtype and oprright = 'numeric'::regtype) then
-      execute format('create function ml_qa_user_group.%I(a text, b numeric) returns boolean language sql immutable as %L',
-        'text_numeric_' || md5(op), format('select ml_qa_user_group.text_numeric_cmp(a, b) %s 0', op));
-      execute format('create function ml_qa_user_group.%I(a numeric, b text) returns boolean language sql immutable as %L',
-        'numeric_text_' || md5(op), format('select ml_qa_user_group.numeric_text_cmp(a, b) %s 0', op));
+      execute format('create function ml_qa_user_group.%I(a text, b numeric) returns %s language sql immutable as %L',
+        'text_numeric_' || md5(op), case when arith then 'numeric' else 'boolean' end,
+        case when arith then format('select a::numeric %s b', op) else format('select ml_qa_user_group.text_numeric_cmp(a, b) %s 0', op) end);
+      execute format('create function ml_qa_user_group.%I(a numeric, b text) returns %s language sql immutable as %L',
+        'numeric_text_' || md5(op), case when arith then 'numeric' else 'boolean' end,
+        case when arith then format('select a %s b::numeric', op) else format('select ml_qa_user_group.numeric_text_cmp(a, b) %s 0', op) end);
       execute format('create operator public.%s (leftarg = text, rightarg = numeric, function = ml_qa_user_group.%I)', op, 'text_numeric_' || md5(op));
       execute format('create operator public.%s (leftarg = numeric, rightarg = text, function = ml_qa_user_group.%I)', op, 'numeric_text_' || md5(op));
     end if;

@@ -122,12 +122,16 @@ namespace Backend.Tests
 			mgr.PutMessage(queue, grace);
 
 			Assert.Null(mgr.GetMessageBySelectorNoWait(queue, "customer = 'Linus'"));
-			IEnumerator browsed = mgr.BrowseMessagesBySelector("customer = '" + queue + "' and amount > 6.5");
-			Assert.True(browsed.MoveNext());
-			Assert.Equal(grace.MessageID, ((QAMessage)browsed.Current).MessageID);
-			Assert.False(browsed.MoveNext());
+			foreach (string selector in new[] { "amount > 6.5", "amount * 2 > 10", "amount in (7, 11)" })
+			{
+				IEnumerator browsed = mgr.BrowseMessagesBySelector("customer = '" + queue + "' and " + selector);
+				Assert.True(browsed.MoveNext(), selector);
+				Assert.Equal(grace.MessageID, ((QAMessage)browsed.Current).MessageID);
+				Assert.False(browsed.MoveNext());
+			}
 			Assert.Null(mgr.GetMessageBySelectorNoWait(queue, "amount > 7"));
-			var got = (QATextMessage)mgr.GetMessageBySelectorNoWait(queue, "customer <> 'Ada' and amount = 7");
+			// "first" has no amount: a comparison with it is unknown.
+			var got = (QATextMessage)mgr.GetMessageBySelectorNoWait(queue, "amount = 7");
 			Assert.Equal("second", got.Text);
 			mgr.Close();
 		}

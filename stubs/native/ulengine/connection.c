@@ -451,6 +451,21 @@ static int owned_table(ul_conn *c, const char *owner, size_t n, const char *name
 
 static char *option_get(ul_conn *c, const char *name);
 
+/* Whether s starts a list of numbers only, such as "(7, -1.5)". */
+static int numbers_list(const char *s)
+{
+	while (isspace((unsigned char)*s)) s++;
+	if (*s != '(') return 0;
+	do {
+		for (s++; isspace((unsigned char)*s); s++) ;
+		if (*s == '-' || *s == '+') s++;
+		if (!isdigit((unsigned char)*s)) return 0;
+		while (isdigit((unsigned char)*s) || *s == '.') s++;
+		while (isspace((unsigned char)*s)) s++;
+	} while (*s == ',');
+	return *s == ')';
+}
+
 /* Rewrites what SQLite can't read: CURRENT TIMESTAMP/DATE/TIME, NEWID(), TOP n [START AT m],
  * DEFAULT [GLOBAL] AUTOINCREMENT in CREATE TABLE, owners before table names, and publications
  * (returned in *special for the engine to run). In a database created with case=ignore, the
@@ -577,6 +592,15 @@ char *translate_sql(ul_conn *c, const char *sql, char **special)
 				p = q;
 				continue;
 			}
+		}
+		if (!create_table && (p == sql || !is_ident(p[-1])) && ((n = words_at(p, "in")) || (n = words_at(p, "not in")))
+			&& numbers_list(p + n)) {
+			/* A value looked for in a list of numbers written in the statement is converted to a
+			 * number, as for a comparison ("+" binds tighter than IN). */
+			buf_puts(&b, " + 0 ");
+			buf_put(&b, p, n);
+			p += n;
+			continue;
 		}
 		if (!create_table && is_ident(*p) && !isdigit((unsigned char)*p) && (p == sql || p[-1] != '.')) {
 			const char *q = p;
