@@ -29,6 +29,7 @@ namespace iAnywhere.Data.UltraLite
 		private AsyncCommandResult _currentAsyncResult;
 		private System.Threading.AutoResetEvent _asyncController;
 		private ULDataReader _readerReturned;
+		private Exception _asyncException;
 
 		public ULCommand()
 		{
@@ -498,7 +499,15 @@ namespace iAnywhere.Data.UltraLite
 
 			// Execute synchronously ... no worries, the execute command will be executing on its
 			// own thread - we want to have recordsaffected updated when Begin returns.
-			this.ExecuteNonQuery();
+			try
+			{
+				this.ExecuteNonQuery();
+			}
+			catch
+			{
+				_currentAsyncResult = null;
+				throw;
+			}
 
 			return _currentAsyncResult;
 		}
@@ -532,8 +541,8 @@ namespace iAnywhere.Data.UltraLite
 				_asyncController = new AutoResetEvent(false);
 			}
 			
-			_currentAsyncResult = new AsyncCommandResult(callback, stateObject, AsyncCommandType.ExecuteReader);
 			_readerReturned = ExecuteReader(cmdBehavior);
+			_currentAsyncResult = new AsyncCommandResult(callback, stateObject, AsyncCommandType.ExecuteReader);
 			SignalAsyncComplete();
 
 			return _currentAsyncResult;
@@ -568,6 +577,12 @@ namespace iAnywhere.Data.UltraLite
 
 			// Allow other commands now that this one has completed.
 			_isExecuting = false;
+			if (_asyncException != null)
+			{
+				Exception e = _asyncException;
+				_asyncException = null;
+				throw e;
+			}
 			return _recordsAffected;
 		}
 
@@ -665,8 +680,18 @@ namespace iAnywhere.Data.UltraLite
 
 		private void AsyncDoExecuteStatement()
 		{
-			DoExecuteStatement();
-			SignalAsyncComplete();
+			try
+			{
+				DoExecuteStatement();
+			}
+			catch (Exception e)
+			{
+				_asyncException = e;
+			}
+			finally
+			{
+				SignalAsyncComplete();
+			}
 		}
 
 		protected override DbDataReader ExecuteDbDataReader(CommandBehavior cmdBehavior)
