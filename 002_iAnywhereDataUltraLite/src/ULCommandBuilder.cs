@@ -126,6 +126,8 @@ namespace iAnywhere.Data.UltraLite
 
 		override protected System.Data.Common.DbCommand InitializeCommand(System.Data.Common.DbCommand command)
 		{
+			if (command == null)
+				command = new ULCommand();
 			if (command != null)
 			{
 				// Generated commands are plain text, share the select command's connection, and do
