@@ -692,7 +692,9 @@ namespace iAnywhere.Data.UltraLite
         {
             // Runs on _syncThread. A ULException is kept for EndSynchronize to rethrow; other
             // exception types are not caught here.
-            _asyncSyncResult.Start();
+            ULInternalSyncProgressListener listener = _internalListener;
+            ULAsyncSyncResult asyncResult = _asyncSyncResult;
+            asyncResult.Start();
 
             try
             {
@@ -715,9 +717,9 @@ namespace iAnywhere.Data.UltraLite
             _isSyncing = false;
 
             // BeginSynchronize always sets _internalListener before starting this thread.
-            _internalListener.LastProgress();
+            listener.LastProgress();
 
-            _asyncSyncResult.Complete();
+            asyncResult.Complete();
         }
 
         /// <include file='doc/ULConnection.cs.xml' path='//method[@name="BeginSynchronize()"]/*'/>
