@@ -589,6 +589,8 @@ namespace iAnywhere.Data.UltraLite
                 return 0;
             }
 
+            _canceled = false;
+
             try
             {
                 do
@@ -1663,7 +1665,7 @@ namespace iAnywhere.Data.UltraLite
             if (closeSelectConnection)
                 SelectCommand.Connection.Close();
 
-            if (error != null)
+            if (error != null && this.ContinueUpdateOnError == false)
                 throw error;
             
             return cumulativeRecordsAffected;
