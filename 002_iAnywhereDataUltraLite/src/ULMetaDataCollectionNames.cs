@@ -335,7 +335,7 @@ namespace iAnywhere.Data.UltraLite
             s_MetaDataCollections.Rows.Add(new object[] { c_DataSourceInfoKey, 0, 0 });
             s_MetaDataCollections.Rows.Add(new object[] { c_DataTypesKey, 0, 0 });
             s_MetaDataCollections.Rows.Add(new object[] { c_ForeignKeysKey, 2, 2 });
-            s_MetaDataCollections.Rows.Add(new object[] { c_IndexColumnsKey, 3, 3 });
+            s_MetaDataCollections.Rows.Add(new object[] { c_IndexColumnsKey, 4, 3 });
             s_MetaDataCollections.Rows.Add(new object[] { c_IndexesKey, 3, 2 });
             s_MetaDataCollections.Rows.Add(new object[] { c_MetaDataCollectionsKey, 0, 0 });
             s_MetaDataCollections.Rows.Add(new object[] { c_PublicationsKey, 0, 0 });
@@ -585,17 +585,17 @@ c_StatementSeparator,                            // 14
 
         private DataTable GetDataSourceInformation()
         {
-            DataRow _row = s_DataSourceInformation.Rows[0];
+            DataRow _row = _dataSourceInfo.Rows[0];
 
             foreach (string column in DataSourceInfoColumnNames)
             {
                 // Every property name in DataSourceInfoColumnNames is read from the live
                 // connection at call time and written into the first row. Those columns therefore
                 // hold database values, not the static defaults.
-                s_DataSourceInformation.Rows[0][column] = _conn.GetDatabaseProperty(column);
+                _row[column] = _conn.GetDatabaseProperty(column);
             }
 
-            return s_DataSourceInformation;
+            return _dataSourceInfo;
         }
 
         private DataTable GetTypes()
