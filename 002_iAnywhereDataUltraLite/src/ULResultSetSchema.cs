@@ -101,7 +101,8 @@ namespace iAnywhere.Data.UltraLite
 				}
 				// Once one table yields a full key, doIsKey turns false and later tables stop
 				// looking for key columns.
-				doIsKey = GetColumnKeyInfo( bTable, doIsKey, rowCount, columns, info );
+				if( GetColumnKeyInfo( bTable, doIsKey, rowCount, columns, info ) )
+					doIsKey = false;
 			}
 
 			// Final pass
@@ -113,7 +114,7 @@ namespace iAnywhere.Data.UltraLite
 					{
 						// IsKey is written only if some index fully matched; otherwise the
 						// existing IsKey value is left as it is.
-						if( doIsKey )   // at least one of the columns was part of a key
+						if( !doIsKey )   // at least one of the columns was part of a key
 							row[cIsKey]	= ((info[i] & IS_KEY_FLAG) != 0);
 						row[cIsUnique]    = ((info[i] & IS_UNIQUE_FLAG) != 0);
 						row[cIsReadOnly]  = ((info[i] & IS_READ_ONLY_FLAG) != 0);
