@@ -237,10 +237,10 @@ namespace iAnywhere.Data.UltraLite
         public override String ToString() {
             StringBuilder parms = new StringBuilder(1024);
 
-            if(_authenticationParmsIsSet) {
+            if(_authenticationParmsIsSet && _authenticationParms != null) {
                 parms.Append(";AuthParms=");
-                // An AuthenticationParms setting of null still marks the option as set, and Length
-                // would then throw here.
+                // An AuthenticationParms setting of null still marks the option as set, but emits
+                // nothing here.
                 for(int i = 0; i < _authenticationParms.Length; i++) {
                     if(i > 0) {
                         parms.Append(",");
