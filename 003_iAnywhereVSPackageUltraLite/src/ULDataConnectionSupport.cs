@@ -139,6 +139,7 @@ namespace iAnywhere.VSPackage.UltraLite
 		public override int CommitTransaction()
 		{
 			_transaction.Commit();
+			_transaction = null;
 
 			return 0;
 		}
@@ -146,6 +147,7 @@ namespace iAnywhere.VSPackage.UltraLite
 		public override int RollbackTransaction()
 		{
 			_transaction.Rollback();
+			_transaction = null;
 
 			return 0;
 		}
