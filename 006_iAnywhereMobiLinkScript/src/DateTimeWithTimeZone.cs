@@ -70,7 +70,7 @@ namespace iAnywhere.MobiLink.Script
 			// The group numbers used below depend on this pattern: 8 holds the fraction digits, 10
 			// the sign, 11 and 12 the offset. The '.' matches any character, and with no anchors
 			// the match may begin anywhere in the string.
-			Regex r = new Regex( @"(\d{4})-(\d{2})-(\d{2}) (\d{2}):(\d{2}):(\d{2})(.(\d+))? (([-+])?(\d{2}):(\d{2}))?" );
+			Regex r = new Regex( @"(\d{4})-(\d{2})-(\d{2}) (\d{2}):(\d{2}):(\d{2})(.(\d+))?(?: |$)(([-+])?(\d{2}):(\d{2}))?" );
 			Match m = r.Match( val );
 
 			if( m.Success ) {
