@@ -387,6 +387,8 @@ namespace iAnywhere.VSPackage.SQLAnywhere
                             // reader[3] is the constant 1 from the query, so each new function
                             // starts as FunctionType 1.
                             row = table.Rows.Add(catalog, reader[1], reader[2], reader[3]);
+                            if (Convert.ToInt32(reader["ParmType"]) == 1)
+                                row["FunctionType"] = 2;
                         }
                     }
                 }
