@@ -6,7 +6,7 @@ namespace iAnywhere.QAnywhere.Client
   /*
    * MessageEnumerator enumerates the messages returned by a browse operation.
    */
-  internal class MessageEnumerator : IEnumerator
+  internal class MessageEnumerator : IEnumerator, IDisposable
   {
     public enum BrowseType
     {
@@ -67,6 +67,11 @@ namespace iAnywhere.QAnywhere.Client
       if ( !hnd.Equals( System.IntPtr.Zero ) )
       {
         msg = mgr.IBrowseNextMessage( hnd );
+        if ( msg == null )
+        {
+          mgr.IBrowseClose( hnd );
+          hnd = System.IntPtr.Zero;
+        }
       }
       return ( msg != null );
     }
@@ -83,6 +88,11 @@ namespace iAnywhere.QAnywhere.Client
         mgr.IBrowseClose( hnd );
         hnd = System.IntPtr.Zero;
       }
+    }
+
+    public void Dispose()
+    {
+      Reset();
     }
 
     public Object Current
