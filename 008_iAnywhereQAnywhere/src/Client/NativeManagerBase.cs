@@ -626,10 +626,11 @@ namespace iAnywhere.QAnywhere.Client {
 		public void PutMessage(String address, QAMessage msg) {
 			// As in GetQueueDepth, the lock is released explicitly before throwing, because there
 			// is no finally block.
-			AcquireLock();
 			// The cast requires msg to come from this library's native message types. Any other
-			// QAMessage implementation throws InvalidCastException while the lock is held.
-			bool success = _QAManagerBase_putMessage(mgrBase, address, ((NativeMessage)msg).Native);
+			// QAMessage implementation throws InvalidCastException before the lock is taken.
+			IntPtr nmsg = ((NativeMessage)msg).Native;
+			AcquireLock();
+			bool success = _QAManagerBase_putMessage(mgrBase, address, nmsg);
 			if (!success) {
 				ReleaseLock();
 				ThrowError();
@@ -646,11 +647,12 @@ namespace iAnywhere.QAnywhere.Client {
 		/// <param name="ttl">The lifetime (time-to-live) in milliseconds from the
 		/// current time until the message expires.</param>
 		public void PutMessageTimeToLive(String address, QAMessage msg, long ttl) {
+			IntPtr nmsg = ((NativeMessage)msg).Native;
 			AcquireLock();
 			// ttl is passed by reference because the native call takes the 64-bit value through a
 			// pointer, which is the same pattern used for the long, float and double setters
 			// below.
-			bool success = _QAManagerBase_putMessageTimeToLive(mgrBase, address, ((NativeMessage)msg).Native, ref ttl);
+			bool success = _QAManagerBase_putMessageTimeToLive(mgrBase, address, nmsg, ref ttl);
 			if (!success) {
 				ReleaseLock();
 				ThrowError();
