@@ -179,7 +179,7 @@ namespace iAnywhere.QAnywhere.Client
       {
         return;
       }
-      _QAManagerFactory_deleteQAManager( mgrFactory, mgr );
+      _QAManagerFactory_deleteQATransactionalManager( mgrFactory, mgr );
     }
 
 
