@@ -67,17 +67,17 @@ namespace iAnywhere.QAnywhere.ClientImpl
                 // line is empty
                 if (line.Length == 0)
                 {
-                    // A blank line ends a pending continuation, but the text already gathered in
-                    // buf stays and is joined onto the next non-blank line.
-                    continuation = false;    // empty lines stop the continuations
-                    continue;
+                    // A blank line ends a pending continuation, and the text already gathered in
+                    // buf is reported as its own entry.
+                    if (!continuation)
+                        continue;
                 }
 
                 // if processing a continued value
                 if (continuation)
                 {
                     // check for more continuations
-                    if (line[line.Length - 1] == '\\')
+                    if (line.Length > 0 && line[line.Length - 1] == '\\')
                     {
                         // The backslash is removed and lines are joined with no separator. For
                         // example "a=1\\" followed by "2" gives "a=12".
