@@ -791,6 +791,11 @@ namespace iAnywhere.QAnywhere.ClientImpl
             return mdobj.MsgId.Equals(obj.MsgObject.MsgId);
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as UnackedMsg);
+        }
+
 
         /// <summary>
         /// Hashcode of the referenced MessageObject
@@ -1016,6 +1021,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                         // start a new transaction to reset message delivery counts
                         //
                         ResetMsgDeliveryCounts();
+                        uncommitted.Clear();
                     }
                     // signalOnCommit is not reset here, so a pending signal carries over to the
                     // next Commit.
