@@ -1042,9 +1042,8 @@ namespace iAnywhere.QAnywhere.ClientImpl
         {
           get
           {
-            // The delivery part is keyed on Address and Status, while the join itself matches on
-            // MsgId and Address.
-            String[] String = {"Address", "Status"};
+            // The delivery part is keyed on MsgId and Address, the same columns the join matches on.
+            String[] String = {"MsgId", "Address"};
             return String;
           }
         }
