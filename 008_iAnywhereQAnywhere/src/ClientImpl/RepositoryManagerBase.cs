@@ -2159,10 +2159,7 @@ internal abstract class RepositoryManagerBase: QAManagerBase
 			return;
 		}
 		/* receiver ID (if receiver has one) is unique to a single open-close life cycle */
-		if (msgRepos == null) 
-		{
-			receiverid = System.Guid.NewGuid().ToString();
-		}
+		receiverid = System.Guid.NewGuid().ToString();
 
 		ProcessParameters();
 
