@@ -92,10 +92,10 @@ namespace iAnywhere.QAnywhere.ClientImpl
 
 		public override IEnumerator GetMsgIdsBySelector(string selectorSQL, ArrayList propRefs, BeanRepositoryTransaction trans)
 		{
-			// The caller's selector is joined with "and" and not wrapped in parentheses, so a
-			// selector containing "or" binds looser than the appended conditions. The single bound
+			// The caller's selector is wrapped in parentheses before being joined with "and", so a
+			// selector containing "or" cannot bind looser than the appended conditions. The single bound
 			// parameter is the "Q" address.
-			FilterBySelector filt = new FilterBySelector(null, selectorSQL + " and Address <> ? and Kind & 16 = 0 ", 1, propRefs, SchemaNames.BASIC_ORDER_BY);
+			FilterBySelector filt = new FilterBySelector(null, "(" + selectorSQL + ") and Address <> ? and Kind & 16 = 0 ", 1, propRefs, SchemaNames.BASIC_ORDER_BY);
 			return this.msgViewRepos.GetValues("MsgId", filt, new object[] { "Q" }, false, trans);
 		}
 
