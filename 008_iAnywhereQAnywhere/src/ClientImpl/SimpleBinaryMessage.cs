@@ -316,10 +316,13 @@ namespace iAnywhere.QAnywhere.ClientImpl
         public void WriteString(string val)
         {
             CheckIsWriteable();
-            // A null string writes nothing, not even a length prefix, so a matching ReadString
-            // would read the next value's bytes.
+            // A null string writes only a zero length prefix, so a matching ReadString stays
+            // aligned with the values that follow.
             if (val == null) 
+            {
+                writer.Write((UInt16)0);
                 return; 
+            }
             byte[] bytes = Encoding.UTF8.GetBytes(val);
             // The UTF-8 byte length is cast to 16 bits; a string above 65535 bytes would get a
             // wrapped prefix.
