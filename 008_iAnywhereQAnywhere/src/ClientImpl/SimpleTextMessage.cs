@@ -112,9 +112,9 @@ namespace iAnywhere.QAnywhere.ClientImpl
             int amt = 0;
             if (InternalInMemory)
             {
-                // A zero-length body returns 0 every time rather than -1.
+                // A zero-length body has nothing to read and returns -1.
                 if(TextLength == 0)
-                    return 0;
+                    return -1;
 
                 if (readOnlyText == null)
                     return -1;
@@ -208,6 +208,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
                     stBuilder.Append(tempCharArray);
                 }
                 readIndex = oldReadIndex + (long)encoder.GetByteCount(stBuilder.ToString().ToCharArray(), 0, stBuilder.Length, true);
+                decoder.Reset();
 
                 buf.Append(stBuilder.ToString());
             }
