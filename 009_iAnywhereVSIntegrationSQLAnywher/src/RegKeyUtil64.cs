@@ -85,8 +85,9 @@ namespace iAnywhere.VSIntegration.SQLAnywhere
                 // passed only when the found constructor takes one.
                 if (HasRegistryView(registryKeyCI))
                 {
-                    // The key is marked as the 64-bit view whatever flag was used to open it.
-                    object regView = Enum.Parse(asm.GetType("Microsoft.Win32.RegistryView"), "Registry64");
+                    // The key is marked as the 32-bit view when opened with the 32-bit flag, else the 64-bit view.
+                    object regView = Enum.Parse(asm.GetType("Microsoft.Win32.RegistryView"),
+                        (samDesired & KEY_WOW64_32KEY) != 0 ? "Registry32" : "Registry64");
                     key = registryKeyCI.Invoke(new object[] { safeRegistryHandle, writable, regView });
                 }
                 else
