@@ -154,8 +154,8 @@ namespace iAnywhere.Web.Security
                 {
                     // @ReturnValue is added only when no result row is collected. When a row is
                     // collected, the code is read from that row instead.
-                    rv = NewParameter("@ReturnValue", SADbType.Integer, ParameterDirection.Output);
-                    cmd.Parameters.Add(rv);
+                    rv = NewParameter("@ReturnValue", SADbType.Integer, ParameterDirection.ReturnValue);
+                    cmd.Parameters.Insert(0, rv);
                 }
 
                 // SingleRow means at most the first row is used. Any further rows the procedure
@@ -169,6 +169,7 @@ namespace iAnywhere.Web.Security
                 {
                     if (readerArray == null)
                     {
+                        reader.Close();
                         returnValue = rv.Value != null ? (int)rv.Value : -1;
                     }
                     else
