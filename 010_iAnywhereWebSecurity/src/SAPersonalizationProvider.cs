@@ -357,7 +357,7 @@ namespace iAnywhere.Web.Security
                                     sa.NewParameter("@ApplicationName", DbTypeVarChar, ApplicationName),
                                     sa.NewParameter("@InactiveSinceDate", SADbType.DateTime, null),
                                     sa.NewParameter("@UserName", DbTypeVarChar, username),
-                                    sa.NewParameter("@Path", DbTypeVarChar, paths == null ? null : paths[0])
+                                    sa.NewParameter("@Path", DbTypeVarChar, havePaths ? paths[0] : null)
                                 },
                                 true
                             );
