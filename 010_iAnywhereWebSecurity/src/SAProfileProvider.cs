@@ -73,7 +73,7 @@ namespace iAnywhere.Web.Security {
                                           new SAParameter[] {
                                           sa.NewParameter("@ApplicationName", SADbType.VarChar, ApplicationName),
                                           sa.NewParameter("@ProfileAuthOptions", SADbType.Int, (int)authenticationOption),
-                                          sa.NewParameter("@InactiveSinceDate", SADbType.DateTime, userInactiveSinceDate) },
+                                          sa.NewParameter("@InactiveSinceDate", SADbType.DateTime, userInactiveSinceDate.ToUniversalTime()) },
                                           true);
         }
 
