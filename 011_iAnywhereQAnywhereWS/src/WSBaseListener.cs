@@ -23,10 +23,16 @@ namespace iAnywhere.QAnywhere.WS
 			int bufSize = 1024 * 10;
 			byte[] buf = new byte[bufSize];
 			System.Text.UTF8Encoding decoder = new System.Text.UTF8Encoding();
+			System.Text.Decoder charDecoder = decoder.GetDecoder();
+			char[] chars = new char[decoder.GetMaxCharCount(bufSize)];
+			int charCount;
 			while ((cc = msg.ReadBinary(buf, bufSize)) >= 0)
 			{
-				builder.Append(decoder.GetString(buf, 0, cc));
+				charCount = charDecoder.GetChars(buf, 0, cc, chars, 0, false);
+				builder.Append(chars, 0, charCount);
 			}
+			charCount = charDecoder.GetChars(buf, 0, 0, chars, 0, true);
+			builder.Append(chars, 0, charCount);
 			msgText = builder.ToString();
 			msg.Reset();
 			return msgText;
