@@ -64,9 +64,9 @@ namespace iAnywhere.QAnywhere.WS
 					{
 						x.WriteAttributeString("nil", xsi, "true");
 					}
-					else if (value is byte[])
+					else if (valueElement is byte[])
 					{
-						x.WriteString(System.Convert.ToBase64String((byte[]) value, 0, ((byte[]) value).Length));
+						x.WriteString(System.Convert.ToBase64String((byte[]) valueElement, 0, ((byte[]) valueElement).Length));
 					}
 					else if (valueElement.GetType().Namespace == "System")
 					{
