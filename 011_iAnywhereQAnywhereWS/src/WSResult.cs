@@ -255,6 +255,8 @@ namespace iAnywhere.QAnywhere.WS
 
 			// Get the UTF encoding
 			System.Text.UTF8Encoding utf = new System.Text.UTF8Encoding();
+			System.Text.Decoder decoder = utf.GetDecoder();
+			char[] charBuf = new char[utf.GetMaxCharCount( read )];
 
 			// We read binary from the messages since we know that it's an SOAP message...
 			while ( true )
@@ -267,10 +269,10 @@ namespace iAnywhere.QAnywhere.WS
 					// Break from the loop, no more bytes to read
 					break;
 				}
-				// Each chunk is decoded on its own. A multibyte UTF-8 character that is split
-				// across two 10240-byte reads is therefore decoded in two halves instead of as one
-				// character.
-				buffer.Append( utf.GetString( readBuf, 0, charsRead ) );
+				// The decoder keeps state between chunks, so a multibyte UTF-8 character that is
+				// split across two 10240-byte reads is decoded as one character.
+				int charCount = decoder.GetChars( readBuf, 0, charsRead, charBuf, 0 );
+				buffer.Append( charBuf, 0, charCount );
 			}
 			txt = buffer.ToString();
 
