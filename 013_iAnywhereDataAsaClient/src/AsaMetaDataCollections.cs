@@ -423,7 +423,7 @@ namespace iAnywhere.Data.AsaClient
             s_MetaDataCollections.Rows.Add(new object[] { c_MetaDataCollectionsKey, 0, 0 });
             s_MetaDataCollections.Rows.Add(new object[] { c_ProcedureParametersKey, 3, 1 });
             s_MetaDataCollections.Rows.Add(new object[] { c_ReservedWordsKey, 0, 0 });
-            s_MetaDataCollections.Rows.Add(new object[] { c_ProceduresKey, 3, 2 });
+            s_MetaDataCollections.Rows.Add(new object[] { c_ProceduresKey, 2, 2 });
             s_MetaDataCollections.Rows.Add(new object[] { c_ReservedWordsKey, 0, 0 });
             s_MetaDataCollections.Rows.Add(new object[] { c_RestrictionsKey, 0, 0 });
             s_MetaDataCollections.Rows.Add(new object[] { c_TablesKey, 3, 2 });
