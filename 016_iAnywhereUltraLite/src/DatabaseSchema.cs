@@ -157,14 +157,11 @@ namespace iAnywhere.UltraLite
                     && listener.SchemaUpgrading( new SchemaUpgradeData( state, progressCounter, finalProgCount, upgOps ) ) )
                 {
                     // and if stop is requested
-                    if( ( ( int )state ) == 0 )
-                    {
-                        // stop
-                        if( DatabaseManager._nonClient )
-                            ULNET_SU_Stop( natData );
-                        else
-                            ULNETC_SU_Stop( natData );
-                    }
+                    // stop
+                    if( DatabaseManager._nonClient )
+                        ULNET_SU_Stop( natData );
+                    else
+                        ULNETC_SU_Stop( natData );
                 }
                 // Continue is called after every report, including the final one, so the worker
                 // thread is never left waiting on the report handshake.
