@@ -9,6 +9,7 @@ namespace iAnywhere.UltraLite
   internal class ServerSyncWorker
   {
     private bool _ready;
+    private Thread _thread;
 
     private const int SAW_DONE = 0;
     private const int SAW_SYNC = 1;
@@ -58,6 +59,7 @@ namespace iAnywhere.UltraLite
     {
       ServerSyncWorker s = new ServerSyncWorker(messageName, className, listener);
       Thread t = new Thread(new ThreadStart(s.Run));
+      s._thread = t;
       t.Start();
       // Spins until Run has created the window or given up; a null return means no window could be
       // created.
@@ -290,7 +292,7 @@ namespace iAnywhere.UltraLite
 
     public void RemoveAll()
     {
-      // Posts done once, then waits for Run to clear the ready flag.
+      // Posts done once, then, unless called on Run's own thread, waits for Run to clear the ready flag.
       while (0 != _wndKey)
       {
         if (DatabaseManager._nonClient)
@@ -299,7 +301,7 @@ namespace iAnywhere.UltraLite
           ULNETC_SSW_PostDone(_wndKey);
         _wndKey = 0;
       }
-      while (this.IsReady)
+      while (this.IsReady && Thread.CurrentThread != _thread)
       {
         Thread.Sleep(0);
       }
