@@ -282,6 +282,7 @@ namespace iAnywhere.UltraLite
                     // Switching the button to Dismiss and setting _dismiss keeps BeginSync from
                     // starting the auto-close timer, so the error stays on screen.
                     message = GetErrorMessage(data.SQLCode, data.ErrorMessage, data.SyncResult.UploadOK);
+                    _syncSQLCode = data.SQLCode;
                     _cancel.Text = _dismissString;
                     _dismiss = true;
                     break;
