@@ -81,7 +81,7 @@ namespace UltraLiteAFLib {
             lock (this) {
                 // The count is read before the removal, so a value of 1 means the sink being
                 // removed is the last one.
-                int count = this.m_aEventSinkHelpers.Count;
+                int count = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                 int index = 0;
                 while ((index < count)) {
                     _IULFileTransferEvent_dispatch_SinkHelper sinkHelper = ((_IULFileTransferEvent_dispatch_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -204,7 +204,7 @@ namespace UltraLiteAFLib {
         public void remove_OnWaiting(_IULSyncEvent_dispatch_OnWaitingEventHandler A_1) {
             lock (this) {
                 // The count covers sinks for all five events, not just this one.
-                int count = this.m_aEventSinkHelpers.Count;
+                int count = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                 int index = 0;
                 while ((index < count)) {
                     _IULSyncEvent_dispatch_SinkHelper sinkHelper = ((_IULSyncEvent_dispatch_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -248,7 +248,7 @@ namespace UltraLiteAFLib {
         
         public void remove_OnSend(_IULSyncEvent_dispatch_OnSendEventHandler A_1) {
             lock (this) {
-                int count = this.m_aEventSinkHelpers.Count;
+                int count = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                 int index = 0;
                 while ((index < count)) {
                     _IULSyncEvent_dispatch_SinkHelper sinkHelper = ((_IULSyncEvent_dispatch_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -289,7 +289,7 @@ namespace UltraLiteAFLib {
         
         public void remove_OnReceive(_IULSyncEvent_dispatch_OnReceiveEventHandler A_1) {
             lock (this) {
-                int count = this.m_aEventSinkHelpers.Count;
+                int count = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                 int index = 0;
                 while ((index < count)) {
                     _IULSyncEvent_dispatch_SinkHelper sinkHelper = ((_IULSyncEvent_dispatch_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -330,7 +330,7 @@ namespace UltraLiteAFLib {
         
         public void remove_OnTableChange(_IULSyncEvent_dispatch_OnTableChangeEventHandler A_1) {
             lock (this) {
-                int count = this.m_aEventSinkHelpers.Count;
+                int count = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                 int index = 0;
                 while ((index < count)) {
                     _IULSyncEvent_dispatch_SinkHelper sinkHelper = ((_IULSyncEvent_dispatch_SinkHelper)(this.m_aEventSinkHelpers[index]));
@@ -371,7 +371,7 @@ namespace UltraLiteAFLib {
         
         public void remove_OnStateChange(_IULSyncEvent_dispatch_OnStateChangeEventHandler A_1) {
             lock (this) {
-                int count = this.m_aEventSinkHelpers.Count;
+                int count = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                 int index = 0;
                 while ((index < count)) {
                     _IULSyncEvent_dispatch_SinkHelper sinkHelper = ((_IULSyncEvent_dispatch_SinkHelper)(this.m_aEventSinkHelpers[index]));
