@@ -111,8 +111,7 @@ namespace fennoMex
 			// Underline matches the title length; a title longer than the dash string would throw.
 			Verbose("===========================================================".Substring(0, _name.Length));
 			StartTime();
-			// Starts at 1 and is never set to 0 on success, so Main returns 1 even when Go
-			// completes.
+			// Starts at 1 and is set to 0 only once Go completes.
 			int ret = 1;
 			// Stays null here; the finally only matters if a DTE is ever created.
 			EnvDTE.DTE dte = null;
@@ -120,6 +119,7 @@ namespace fennoMex
 			try 
 			{
 				VS2005DesignerInstall.Go();
+				ret = S_OK;
 				LogTime(406);
 			}
 			catch (Exception ex) 
