@@ -62,9 +62,11 @@ namespace iAnywhere.QAnywhere.Client
     
     public void Acknowledge( QAMessage msg )
     {
+      // The cast throws InvalidCastException for any QAMessage not created by a native manager,
+      // before the lock is taken.
+      IntPtr nmsg = ((NativeMessage)msg).Native;
       AcquireLock();
-      // The cast throws InvalidCastException for any QAMessage not created by a native manager.
-      if ( _QAManager_acknowledge( mgr, ((NativeMessage)msg).Native ) == false )
+      if ( _QAManager_acknowledge( mgr, nmsg ) == false )
       {
         ReleaseLock();
         ThrowError();
@@ -78,8 +80,9 @@ namespace iAnywhere.QAnywhere.Client
     /// </summary>
     public void AcknowledgeUntil( QAMessage msg )
     {
+      IntPtr nmsg = ((NativeMessage)msg).Native;
       AcquireLock();
-      if ( _QAManager_acknowledgeUntil( mgr, ((NativeMessage)msg).Native ) == false )
+      if ( _QAManager_acknowledgeUntil( mgr, nmsg ) == false )
       {
         ReleaseLock();
         ThrowError();
