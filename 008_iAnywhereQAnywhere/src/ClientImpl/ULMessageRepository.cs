@@ -97,7 +97,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
 		{
 		    // Columns are qualified with dr. and mr. because the message repository joins tables
 		    // that share column names.
-		    FilterBySelector filt = new FilterBySelector(null, selectorSQL + " and dr.Address <> ? and Kind & 16 = 0 ", 1, propRefs, SchemaNames.BASIC_ORDER_BY);
+		    FilterBySelector filt = new FilterBySelector(null, "(" + selectorSQL + ") and dr.Address <> ? and Kind & 16 = 0 ", 1, propRefs, SchemaNames.BASIC_ORDER_BY);
 			return this.msgRepos.GetValues("mr.MsgId", filt, new object[] { "Q" }, false, trans);
 		}
 
