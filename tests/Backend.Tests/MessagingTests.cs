@@ -79,6 +79,10 @@ namespace Backend.Tests
 			Assert.Equal("backend", got.GetStringProperty("ias_Originator"));
 			mgr.Acknowledge(got);
 			Assert.Null(mgr.GetMessageNoWait(queue));
+
+			mgr.PutMessage(queue, Text(mgr, "", "Ada"));
+			var empty = (QATextMessage)mgr.GetMessageNoWait(queue);
+			Assert.Equal(-1, empty.ReadText(new System.Text.StringBuilder(16)));
 			mgr.Close();
 		}
 
@@ -93,11 +97,20 @@ namespace Backend.Tests
 			byte[] body = new byte[200000];
 			new Random(3).NextBytes(body);
 			QABinaryMessage put = mgr.CreateBinaryMessage();
+			put.WriteString(null);
 			put.WriteInt(42);
 			put.WriteBinary(body, 0, body.Length);
+			put.SetStringProperty("customer", queue);
 			mgr.PutMessage(queue, put);
 
+			// Its hidden parts are not browsed, also where the selector has an "or".
+			IEnumerator browsed = mgr.BrowseMessagesBySelector("customer = '" + queue + "' or customer = 'Linus'");
+			Assert.True(browsed.MoveNext());
+			Assert.Equal(put.MessageID, ((QAMessage)browsed.Current).MessageID);
+			Assert.False(browsed.MoveNext());
+
 			var got = (QABinaryMessage)mgr.GetMessageNoWait(queue);
+			Assert.Equal("", got.ReadString());
 			Assert.Equal(42, got.ReadInt());
 			byte[] back = new byte[body.Length];
 			Assert.Equal(body.Length, got.ReadBinary(back, back.Length));
