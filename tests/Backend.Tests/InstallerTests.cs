@@ -108,7 +108,7 @@ namespace Backend.Tests
 			const string program = "fennoMex.fennoMex, installULNet";
 			const string dataSource = VSKey + "8.0" + Package + "\\DataSources\\UltraLite";
 
-			RunMain(program);
+			Assert.Equal(0, RunMain(program));
 			Assert.Equal("SetupVSPackage /i /ulonly", File.ReadAllText(Path.Combine(sa, "Assembly/v2/SetupVSPackage.log")).Trim());
 			Assert.True(KeyExists(dataSource));
 			Assert.True(KeyExists(VSKey + "8.0\\DataProviders\\{A3D7F1C2-58E4-4E61-B0A9-3F6D2C8E7B14}\\SupportedObjects\\DataConnectionSupport"));

@@ -68,6 +68,7 @@ namespace Backend.Tests
 			Assert.Contains("arrayType=\"xsd:int[2]\"", array);
 			Assert.Contains("<item>1</item><item>2</item></a>", array);
 			Assert.Contains("<a>1</a><a>2</a>", Write(x => WSBaseTypeArraySerializer.Serialize(x, "a", new[] { 1, 2 }, "int", "http://www.w3.org/2001/XMLSchema", false, true)));
+			Assert.Contains("<a>1</a><a>2</a>", Write(x => WSBaseTypeArraySerializer.Serialize(x, "a", new byte[] { 1, 2 }, "unsignedByte", "http://www.w3.org/2001/XMLSchema", false, true)));
 		}
 
 		[Fact]
