@@ -101,6 +101,13 @@ namespace Backend.Tests
 			support.BeginTransaction();
 			Assert.Equal(1, support.ExecuteWithoutResults("DELETE FROM tenant WHERE id = 1", (int)CommandType.Text, null, 0));
 			support.RollbackTransaction();
+			// After the transaction, a statement commits on its own again.
+			Assert.Equal(1, support.ExecuteWithoutResults("DELETE FROM tenant WHERE id = 1", (int)CommandType.Text, null, 0));
+			support.BeginTransaction();
+			support.RollbackTransaction();
+			query = support.Execute("SELECT name FROM tenant WHERE id = 1", (int)CommandType.Text, null, 0);
+			Assert.False(query.Read());
+			query.Close();
 			Assert.Throws<ULException>(() => support.Execute("SELECT nothing FROM tenant", (int)CommandType.Text, null, 0));
 			support.Close();
 		}
