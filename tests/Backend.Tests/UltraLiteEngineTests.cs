@@ -152,6 +152,13 @@ namespace Backend.Tests
 				set.Tables[0].Rows.Add(null, "Grace", 1m);
 				Assert.Equal(2, adapter.Update(set, "tenant"));
 				Assert.Equal(2, new ULCommand("SELECT count(*) FROM tenant WHERE name IN ('Ada L.', 'Grace')", conn).ExecuteScalar());
+
+				// A row that fails is marked, and the others still go in.
+				adapter.ContinueUpdateOnError = true;
+				set.Tables[0].Rows.Add(null, "Linus", 2m);
+				set.Tables[0].Rows.Add(null, null, 3m);
+				Assert.Equal(1, adapter.Update(set, "tenant"));
+				Assert.True(set.Tables[0].Rows[3].HasErrors);
 			}
 		}
 
