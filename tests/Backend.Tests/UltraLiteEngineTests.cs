@@ -218,6 +218,11 @@ namespace Backend.Tests
 				Assert.Equal(new[] { "id", "name", "rent" }, columns.Select(r => r["column_name"]));
 				Assert.Equal("autoincrement", columns[0]["default"]);
 				Assert.Equal("tenant_id", conn.GetSchema("ForeignKeys").Rows.Cast<DataRow>().Single()["column_name"]);
+				// As many restrictions as the collection advertises are taken.
+				var advertised = conn.GetSchema("MetaDataCollections").Rows.Cast<DataRow>().Single(r => (string)r["CollectionName"] == "IndexColumns");
+				var restrictions = new string[Convert.ToInt32(advertised["NumberOfRestrictions"])];
+				restrictions[0] = "lease";
+				Assert.Equal(new[] { "id", "tenant_id" }, conn.GetSchema("IndexColumns", restrictions).Rows.Cast<DataRow>().Select(r => r["column_name"]));
 				using (var reader = new ULCommand("SELECT * FROM lease", conn).ExecuteReader())
 					Assert.True((bool)reader.GetSchemaTable().Rows[0]["IsKey"]);
 			}
