@@ -198,7 +198,8 @@ namespace Backend.Tests
 		{
 			public System.Threading.SemaphoreSlim Heard = new System.Threading.SemaphoreSlim(0);
 			public string Message;
-			public void ServerSyncInvoked(string messageName) { Message = messageName; Heard.Release(); }
+			public Action Then = () => { };
+			public void ServerSyncInvoked(string messageName) { Message = messageName; Then(); Heard.Release(); }
 		}
 
 		// The notifier's part of the engine stand-in: posts a message to an application's window.
@@ -216,6 +217,13 @@ namespace Backend.Tests
 			Assert.Equal("sync.now", listener.Message);
 			manager.SetServerSyncListener("sync.now", "TablesApp", null);
 			Assert.Equal(0, ULNativeSSWPostMessage("TablesApp", "sync.now"));
+
+			// A listener may remove itself when it is called.
+			manager.SetServerSyncListener("sync.once", "TablesApp", listener);
+			listener.Then = () => manager.SetServerSyncListener("sync.once", "TablesApp", null);
+			Assert.Equal(1, ULNativeSSWPostMessage("TablesApp", "sync.once"));
+			Assert.True(listener.Heard.Wait(5000));
+			Assert.Equal(0, ULNativeSSWPostMessage("TablesApp", "sync.once"));
 		}
 	}
 }
