@@ -33,7 +33,8 @@ namespace Backend.Tests
 		{
 			public List<string> States = new List<string>();
 			public SyncProgressState CancelAt = SyncProgressState.STATE_LAST;
-			public bool SchemaUpgrading(SchemaUpgradeData data) { States.Add(data.State.ToString()); return false; }
+			public SchemaUpgradeState StopAt = SchemaUpgradeState.STATE_LAST;
+			public bool SchemaUpgrading(SchemaUpgradeData data) { States.Add(data.State.ToString()); return data.State == StopAt; }
 			public bool SyncProgressed(SyncProgressData data) { States.Add(data.State + " " + data.TableIndex); return data.State == CancelAt; }
 		}
 
@@ -58,8 +59,15 @@ namespace Backend.Tests
 			Assert.Equal("Ada", table.GetString(2));
 			Assert.True(table.IsNull(3));
 
+			// The listener stops an upgrade while it runs.
+			File.WriteAllText(file, "CREATE TABLE customer (id INTEGER PRIMARY KEY, name VARCHAR(40) NOT NULL);");
+			recorder = new Recorder { StopAt = SchemaUpgradeState.STATE_UPGRADING };
+			var e = Assert.Throws<SQLException>(() => conn.Schema.ApplyFile(new SchemaParms(null, file, null), recorder));
+			Assert.Equal(SQLCode.SQLE_INTERRUPTED, e.ErrorCode);
+			Assert.Equal("STATE_ABORT", recorder.States[recorder.States.Count - 1]);
+
 			File.WriteAllText(file, "CREATE TABLE broken (");
-			var e = Assert.Throws<SQLException>(() => conn.Schema.ApplyFile(new SchemaParms(null, file, null)));
+			e = Assert.Throws<SQLException>(() => conn.Schema.ApplyFile(new SchemaParms(null, file, null)));
 			Assert.Equal(SQLCode.SQLE_SYNTAX_ERROR, e.ErrorCode);
 			conn.Close();
 		}
