@@ -65,6 +65,10 @@ namespace Backend.Tests
 			Assert.Equal("20", columns[1]["width"]);
 			Assert.Equal(ConnectionState.Closed, asa.State);
 
+			// As many restrictions as the collection advertises are taken.
+			var advertised = asa.GetSchema("MetaDataCollections").Rows.Cast<DataRow>().Single(r => (string)r["CollectionName"] == "Procedures");
+			var procedures = asa.GetSchema("Procedures", new string[Convert.ToInt32(advertised["NumberOfRestrictions"])]);
+			Assert.Contains(procedures.Rows.Cast<DataRow>(), r => (string)r["proc_name"] == "aspnet_user_make");
 			Assert.Throws<ArgumentException>(() => asa.GetSchema("Tables", new[] { "public" }));
 			Assert.Throws<ArgumentException>(() => asa.GetSchema("Sequences"));
 		}
