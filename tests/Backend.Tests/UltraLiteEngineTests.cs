@@ -237,6 +237,13 @@ namespace Backend.Tests
 				Assert.Equal(ULSQLCode.SQLE_TABLE_NOT_FOUND, Assert.Throws<ULException>(() => new ULCommand("SELECT * FROM nowhere", conn).ExecuteReader()).NativeError);
 				Insert(conn, "Ada");
 				Assert.Equal(ULSQLCode.SQLE_PRIMARY_KEY_NOT_UNIQUE, Assert.Throws<ULException>(() => new ULCommand("INSERT INTO tenant (id, name) VALUES (1, 'Dup')", conn).ExecuteNonQuery()).NativeError);
+				// Run asynchronously, the error comes back from End; a Begin that failed leaves the command as it was.
+				var insert = new ULCommand("INSERT INTO tenant (id, name) VALUES (1, 'Dup')", conn);
+				Assert.Equal(ULSQLCode.SQLE_PRIMARY_KEY_NOT_UNIQUE, Assert.Throws<ULException>(() => insert.EndExecuteNonQuery(insert.BeginExecuteNonQuery())).NativeError);
+				insert.CommandText = "INSERT INTO tenant (id, name) VALUES (1";
+				Assert.Equal(ULSQLCode.SQLE_SYNTAX_ERROR, Assert.Throws<ULException>(() => insert.BeginExecuteNonQuery()).NativeError);
+				insert.CommandText = "INSERT INTO tenant (id, name) VALUES (2, 'Grace')";
+				Assert.Equal(1, insert.ExecuteNonQuery());
 				conn.Close();
 				Assert.Equal(ULSQLCode.SQLE_ULTRALITE_OBJ_CLOSED, Assert.Throws<ULException>(() => conn.BeginTransaction()).NativeError);
 			}
