@@ -225,6 +225,9 @@ namespace Backend.Tests
 				Assert.Equal(new[] { "id", "tenant_id" }, conn.GetSchema("IndexColumns", restrictions).Rows.Cast<DataRow>().Select(r => r["column_name"]));
 				using (var reader = new ULCommand("SELECT * FROM lease", conn).ExecuteReader())
 					Assert.True((bool)reader.GetSchemaTable().Rows[0]["IsKey"]);
+				// Over a join, the key of the table whose key is selected whole is told.
+				using (var reader = new ULCommand("SELECT lease.id, tenant.name FROM lease JOIN tenant ON tenant.id = lease.tenant_id", conn).ExecuteReader())
+					Assert.Equal(new[] { true, false }, reader.GetSchemaTable().Rows.Cast<DataRow>().Select(r => (bool)r["IsKey"]));
 			}
 		}
 
