@@ -62,7 +62,8 @@ namespace Backend.Tests
 		public void ManagerFromIniFilePutsGetsAndAcknowledges(string type)
 		{
 			string ini = Path.Combine(TestEnvironment.NewFolder(), "qa.ini");
-			var lines = new ArrayList { "# a store" };
+			// A value's last line may end in a continuation before a blank line.
+			var lines = new ArrayList { "# a store", "COMPRESSION_LEVEL=\\", "0\\", "" };
 			foreach (DictionaryEntry e in Store(type)) lines.Add(e.Key + "=" + e.Value);
 			File.WriteAllLines(ini, (string[])lines.ToArray(typeof(string)));
 			QAManager mgr = QAManagerFactory.Instance.CreateQAManager(ini);
