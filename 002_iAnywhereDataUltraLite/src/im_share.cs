@@ -34,10 +34,10 @@ internal class ULDataConvert
 
     public static ULDbType MapToULDbType( DbType dbType )
     {
-        ULDbType ULDbType = s_UL_DB_TYPE_NO_MAP;
+        ULDbType ulDbType = s_UL_DB_TYPE_NO_MAP;
         if( s_mapDbTypeToULDbType_UseRaw )
         {
-            ULDbType = s_mapDbTypeToULDbType_To[ (int) dbType ];
+            ulDbType = s_mapDbTypeToULDbType_To[ (int) dbType ];
         }
         else
         {
@@ -45,14 +45,14 @@ internal class ULDataConvert
             {
                 if( s_mapDbTypeToULDbType_From[ i ] == dbType )
                 {
-                    ULDbType = s_mapDbTypeToULDbType_To[ i ];
+                    ulDbType = s_mapDbTypeToULDbType_To[ i ];
                     break;
                 }
             }
         }
-        if( ULDbType != s_UL_DB_TYPE_NO_MAP )
+        if( ulDbType != s_UL_DB_TYPE_NO_MAP )
         {
-            return ULDbType;
+            return ulDbType;
         }
         throw new ArgumentException( ULRes.GetString( ULResID.IDS_AMP_NO_MAPPING_FROM_DBTYPE_TO_ASADBTYPE, dbType.ToString() ), "DbType" );
     }

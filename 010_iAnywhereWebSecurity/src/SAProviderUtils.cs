@@ -236,9 +236,9 @@ namespace iAnywhere.Web.Security
                 return null;
             }
 
-            ConnectionStringSettings ConnectionStringSettings = ConfigurationManager.ConnectionStrings[connectionStringName];
-            if (ConnectionStringSettings != null) {
-                return ConnectionStringSettings.ConnectionString;
+            ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings[connectionStringName];
+            if (settings != null) {
+                return settings.ConnectionString;
             }
 
             throw new ProviderException("Connection string '" + connectionStringName + "' is not registered.");

@@ -608,8 +608,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             // Rows are keyed by Ml_user alone.
-            String[] String = {"Ml_user"};
-            return String;
+            return new String[] {"Ml_user"};
           }
         }
       
@@ -664,8 +663,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
         {
           get
           {
-            String[] String = {"Ml_user"};
-            return String;
+            return new String[] {"Ml_user"};
           }
         }
         #endregion
@@ -719,8 +717,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
         {
           get
           {
-            String[] String = {"MsgId", "Address"};
-            return String;
+            return new String[] {"MsgId", "Address"};
           }
         }
       
@@ -729,8 +726,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             
-            String[] String = {};
-            return String;
+            return new String[] {};
           }
         }
       
@@ -740,8 +736,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           {
 
             // Verbiage, SeqNo and Content are kept out of writes through this view.
-            String[] String = {"Verbiage", "SeqNo", "Content"};
-            return String;
+            return new String[] {"Verbiage", "SeqNo", "Content"};
           }
         }
       
@@ -793,8 +788,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
         {
           get
           {
-            String[] String = {"MsgId", "Address"};
-            return String;
+            return new String[] {"MsgId", "Address"};
           }
         }
       
@@ -803,8 +797,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             
-            String[] String = {};
-            return String;
+            return new String[] {};
           }
         }
       
@@ -814,8 +807,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           {
 
             // Unlike the message view, Props is also kept out of writes here.
-            String[] String = {"Verbiage", "Props", "Content", "SeqNo"};
-            return String;
+            return new String[] {"Verbiage", "Props", "Content", "SeqNo"};
           }
         }
       
@@ -867,8 +859,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
         {
           get
           {
-            String[] String = {"MsgId", "Address"};
-            return String;
+            return new String[] {"MsgId", "Address"};
           }
         }
       
@@ -877,8 +868,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             // Only these four columns are read from the staging table.
-            String[] String = {"MsgId", "Address", "SyncStatus", "ReceiverId"};
-            return String;
+            return new String[] {"MsgId", "Address", "SyncStatus", "ReceiverId"};
           }
         }
       
@@ -939,8 +929,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
         {
           get
           {
-            String[] String = {"MsgId", "Address"};
-            return String;
+            return new String[] {"MsgId", "Address"};
           }
         }
       
@@ -951,7 +940,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
             
             // These ten delivery columns are the only ones read or written through this
             // repository.
-            String[] String = {  "MsgId",
+            return new String[] {  "MsgId",
                                   "Address",
                                   "Target",
                                   "Originator",
@@ -962,7 +951,6 @@ namespace iAnywhere.QAnywhere.ClientImpl
                                   "Status",
                                   "StatusTime"
                                  };
-            return String;
           }
         }
       
@@ -1043,8 +1031,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             // The delivery part is keyed on MsgId and Address, the same columns the join matches on.
-            String[] String = {"MsgId", "Address"};
-            return String;
+            return new String[] {"MsgId", "Address"};
           }
         }
       
@@ -1054,8 +1041,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           {
 
             // ReceiverId and SyncStatus are excluded here because the staging part writes them.
-            String[] String = {"Verbiage", "Props", "Content", "SeqNo", "ReceiverId", "SyncStatus"};
-            return String;
+            return new String[] {"Verbiage", "Props", "Content", "SeqNo", "ReceiverId", "SyncStatus"};
           }
         }
       
@@ -1117,8 +1103,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             // Only Props and Content are written to the message table through the join.
-            String[] String = {"Props", "Content"};
-            return String;
+            return new String[] {"Props", "Content"};
           }
         }
       
@@ -1174,8 +1159,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
             {
                 // Delivery status written through the join goes to the staging table, not the
                 // synced delivery table.
-                String[] String = { "ReceiverId", "SyncStatus" };
-                return String;
+                return new String[] { "ReceiverId", "SyncStatus" };
             }
         }
 
@@ -1231,8 +1215,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             // Keyed by MsgId alone, unlike the other readpast helpers, which add Address.
-            String[] String = {"MsgId"};
-            return String;
+            return new String[] {"MsgId"};
           }
         }
        
@@ -1249,8 +1232,7 @@ namespace iAnywhere.QAnywhere.ClientImpl
           get
           {
             // MsgId is writable here together with Props and Content.
-            String[] String = {"MsgId", "Props", "Content"};
-            return String;
+            return new String[] {"MsgId", "Props", "Content"};
           }
         }
       
