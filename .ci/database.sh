@@ -8,6 +8,6 @@ psql_do() { su postgres -c "psql -qtAc \"$1\""; }
 [ "$(psql_do "select 1 from pg_roles where rolname = 'dba'")" = 1 ] || psql_do "create role dba login password 'sql'"
 [ "$(psql_do "select 1 from pg_database where datname = 'backend'")" = 1 ] || su postgres -c "createdb -O dba backend"
 # The tables and procedures of 010's providers.
-PGPASSWORD=sql PGOPTIONS='-c client_min_messages=warning' psql -h localhost -U dba -d backend -q -v ON_ERROR_STOP=1 -f 010_iAnywhereWebSecurity/sql/aspnet.sql
+PGPASSWORD=sql PGOPTIONS='-c client_min_messages=warning' psql -h localhost -U dba -d backend -q -v ON_ERROR_STOP=1 -f iAnywhere.Web.Security/sql/aspnet.sql
 # The message store of 008's messaging client (its default store type).
-PGPASSWORD=sql PGOPTIONS='-c client_min_messages=warning' psql -h localhost -U dba -d backend -q -v ON_ERROR_STOP=1 -f 008_iAnywhereQAnywhere/sql/store.sql
+PGPASSWORD=sql PGOPTIONS='-c client_min_messages=warning' psql -h localhost -U dba -d backend -q -v ON_ERROR_STOP=1 -f iAnywhere.QAnywhere.Client/sql/store.sql

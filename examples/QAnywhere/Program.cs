@@ -17,7 +17,7 @@ static class Program
 		string dir = AppDomain.CurrentDomain.BaseDirectory;
 		string ini = Path.Combine(dir, "../../" + (args.Length > 0 ? args[0] : "store.ini"));
 		if (ini.EndsWith("ultralite.ini") && !File.Exists("qanywhere.udb"))
-			CreateUltraLiteStore("DBF=qanywhere.udb;UID=DBA;PWD=sql", Path.Combine(dir, "../../../../008_iAnywhereQAnywhere/sql/ultralite.sql"));
+			CreateUltraLiteStore("DBF=qanywhere.udb;UID=DBA;PWD=sql", Path.Combine(dir, "../../../../iAnywhere.QAnywhere.Client/sql/ultralite.sql"));
 		string queue = "orders" + DateTime.Now.Ticks % 100000;
 
 		QAManager mgr = QAManagerFactory.Instance.CreateQAManager(ini);

@@ -28,7 +28,7 @@ namespace Backend.Tests
 				using (var conn = new ULConnection(cs))
 				{
 					conn.Open();
-					string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../008_iAnywhereQAnywhere/sql/ultralite.sql");
+					string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../iAnywhere.QAnywhere.Client/sql/ultralite.sql");
 					string[] lines = Array.FindAll(File.ReadAllLines(script), line => !line.StartsWith("--"));
 					foreach (string sql in string.Join("\n", lines).Split(';'))
 						if (sql.Trim().Length > 0) new ULCommand(sql, conn).ExecuteNonQuery();

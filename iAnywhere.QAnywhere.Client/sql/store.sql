@@ -2,7 +2,7 @@
 -- stand-in: the tables, view, procedures and functions that 008's repositories, sync agent and
 -- selectors name under owner ml_qa_user_group, and the store's own rows: the sync-status row
 -- (its user is the store id "backend"), ias_StoreID and ias_MaxUploadSize (messages larger than
--- that are put in parts). Load with: psql -f 008_iAnywhereQAnywhere/sql/store.sql
+-- that are put in parts). Load with: psql -f iAnywhere.QAnywhere.Client/sql/store.sql
 -- Columns carry the names of the store objects' properties (MsgId, Address, ...). Property names
 -- and values compare ignoring case (citext), as selectors name properties in lower case.
 

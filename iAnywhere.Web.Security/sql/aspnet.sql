@@ -1,5 +1,5 @@
 -- The tables and stored procedures that 010's providers call, for the PostgreSQL behind the
--- data-access stand-in. Load with: psql -f 010_iAnywhereWebSecurity/sql/aspnet.sql
+-- data-access stand-in. Load with: psql -f iAnywhere.Web.Security/sql/aspnet.sql
 -- A procedure takes the callers' parameter names; "RV" ones answer in OUT ReturnValue (0 is
 -- success), "ROW" ones with one row whose last column is the status (no row: not found), the
 -- others with a result set. Names are compared lower-cased; dates are UTC.
