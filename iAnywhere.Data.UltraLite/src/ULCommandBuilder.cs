@@ -128,18 +128,13 @@ namespace iAnywhere.Data.UltraLite
 		{
 			if (command == null)
 				command = new ULCommand();
-			if (command != null)
-			{
-				// Generated commands are plain text, share the select command's connection, and do
-				// not write results back to the row.
-				command.CommandType = System.Data.CommandType.Text;
-				command.UpdatedRowSource = System.Data.UpdateRowSource.None;
-				command.Connection = DataAdapter.SelectCommand.Connection;
-				command.Transaction = null;
-				return command;
-			}
-
-			return new ULCommand();
+			// Generated commands are plain text, share the select command's connection, and do
+			// not write results back to the row.
+			command.CommandType = System.Data.CommandType.Text;
+			command.UpdatedRowSource = System.Data.UpdateRowSource.None;
+			command.Connection = DataAdapter.SelectCommand.Connection;
+			command.Transaction = null;
+			return command;
 		}
 	
 		// Helper that consolidates the preparation of the specified command.

@@ -156,8 +156,7 @@ namespace iAnywhere.UltraLite
                 if( state != SchemaUpgradeState.STATE_LAST
                     && listener.SchemaUpgrading( new SchemaUpgradeData( state, progressCounter, finalProgCount, upgOps ) ) )
                 {
-                    // and if stop is requested
-                    // stop
+                    // stop, as requested
                     if( DatabaseManager._nonClient )
                         ULNET_SU_Stop( natData );
                     else
