@@ -40,8 +40,8 @@ namespace Backup
                     this.ProgressBar1.Step = 2;
                     Thread.Sleep(1000);
 
-                    // When the temp folder does not yet exist, this run only creates it; no files
-                    // are copied until a later run.
+                    // When the temp folder does not yet exist, it is created first; the copies below
+                    // are made on every run.
                     if (Directory.Exists(Conversions.ToString(strTempDir)) == false)
                     {
                         Directory.CreateDirectory(Conversions.ToString(strTempDir));
@@ -49,7 +49,7 @@ namespace Backup
                         Thread.Sleep(2000);
 
                     }
-                    else // otherwise, delete previous backups and store new ones
+                    // delete previous backups and store new ones
                     {
                         if (Conversions.ToBoolean(NewLateBinding.LateGet(objFSO, null, "FileExists", new object[] {
 									Operators.AddObject(strTempDir, "\\Rentals.db")

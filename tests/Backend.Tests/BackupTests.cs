@@ -18,7 +18,7 @@ namespace Backend.Tests
 		}
 
 		[Fact]
-		public void FirstRunCreatesTempLaterRunReplacesCopies()
+		public void FirstRunCreatesTempAndCopiesLaterRunReplacesCopies()
 		{
 			TestEnvironment.UsePrivateRegistry();
 			var dir = TestEnvironment.NewFolder();
@@ -29,11 +29,8 @@ namespace Backend.Tests
 
 			RunBackup();
 			var temp = Path.Combine(dir, "Temp");
-			Assert.True(Directory.Exists(temp));
-			Assert.Empty(Directory.GetFiles(temp));
-
-			RunBackup();
 			Assert.Equal("db 1", File.ReadAllText(Path.Combine(temp, "Rentals.db")));
+			Assert.Equal("log 1", File.ReadAllText(Path.Combine(temp, "Rentals.log")));
 
 			File.WriteAllText(Path.Combine(dir, "Rentals.db"), "db 2");
 			File.WriteAllText(Path.Combine(dir, "Rentals.log"), "log 2");
