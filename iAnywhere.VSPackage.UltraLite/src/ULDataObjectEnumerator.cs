@@ -252,6 +252,8 @@ namespace iAnywhere.VSPackage.UltraLite
                     dataRow["Name"] = string.Format("{0}_Primary_key", restrictions[2]);
                     dataRow["IsPrimary"] = true;
                     dataTable.Rows.Add(dataRow);
+                    // The key is one row, however many columns it has.
+                    break;
                 }
             }
 
@@ -311,6 +313,9 @@ namespace iAnywhere.VSPackage.UltraLite
                     dataRow["ReferencedTable"] = reader["ReferencedTable"];
                     // For example, table Orders referencing Customers gives FK_Orders_Customers.
                     dataRow["Name"] = GetForeignKeyName(dataRow["Table"] as string, dataRow["ReferencedTable"] as string);
+                    // The rows of one key's column pairs come together, and the key is listed once.
+                    if (dataTable.Rows.Count > 0 && dataRow["Name"].Equals(dataTable.Rows[dataTable.Rows.Count - 1]["Name"]))
+                        continue;
                     dataTable.Rows.Add(dataRow);
                 }
             }
@@ -366,15 +371,19 @@ namespace iAnywhere.VSPackage.UltraLite
         }
 
         /// <summary>
-        /// Joins each index's columns on the foreign side to the matching columns of its primary
-        /// index. System tables are excluded, and the other arguments are not used by the query.
+        /// Joins each index's columns on the foreign side to the columns at the same position of its
+        /// primary index, for the table named by restrictions[2]. System tables are excluded, and the
+        /// other arguments are not used by the query.
         /// </summary>
         private DbDataReader GetTableForeignKey(DbConnection conn, object[] items, object[] restrictions, string sort, object[] parameters)
         {
             DbCommand command = conn.CreateCommand();
             // The ordering is by the two table names only; the ordinal grouping in
             // EnumerateTableForeignKeyColumn depends on it.
-            command.CommandText = string.Format("SELECT foreigntable.table_name AS \"Table\", primarytable.table_name As ReferencedTable, foreigncol.column_name As \"Column\", primarycol.column_name As ReferencedColumn FROM sysindex JOIN sysixcol as foreignixcol ON \tforeignixcol.table_id = sysindex.table_id AND \tforeignixcol.index_id = sysindex.object_id JOIN syscolumn as foreigncol ON \tforeigncol.table_id = sysindex.table_id AND \tforeigncol.object_id = foreignixcol.column_id JOIN sysixcol as primaryixcol ON \tprimaryixcol.table_id = sysindex.primary_table_id AND \tprimaryixcol.index_id = sysindex.primary_index_id JOIN syscolumn as primarycol ON \tprimarycol.table_id = primaryixcol.table_id AND \tprimarycol.object_id = primaryixcol.column_id JOIN systable AS foreigntable ON     foreigntable.object_id = foreignixcol.table_id JOIN systable AS primarytable ON     primarytable.object_id = primaryixcol.table_id WHERE foreigntable.table_type != 'sys' ORDER BY foreigntable.table_name, primarytable.table_name");
+            command.CommandText = string.Format("SELECT foreigntable.table_name AS \"Table\", primarytable.table_name As ReferencedTable, foreigncol.column_name As \"Column\", primarycol.column_name As ReferencedColumn FROM sysindex JOIN sysixcol as foreignixcol ON \tforeignixcol.table_id = sysindex.table_id AND \tforeignixcol.index_id = sysindex.object_id JOIN syscolumn as foreigncol ON \tforeigncol.table_id = sysindex.table_id AND \tforeigncol.object_id = foreignixcol.column_id JOIN sysixcol as primaryixcol ON \tprimaryixcol.table_id = sysindex.primary_table_id AND \tprimaryixcol.index_id = sysindex.primary_index_id AND \tprimaryixcol.sequence = foreignixcol.sequence JOIN syscolumn as primarycol ON \tprimarycol.table_id = primaryixcol.table_id AND \tprimarycol.object_id = primaryixcol.column_id JOIN systable AS foreigntable ON     foreigntable.object_id = foreignixcol.table_id JOIN systable AS primarytable ON     primarytable.object_id = primaryixcol.table_id WHERE foreigntable.table_type != 'sys' AND foreigntable.table_name = ? ORDER BY foreigntable.table_name, primarytable.table_name");
+            DbParameter table = command.CreateParameter();
+            table.Value = restrictions[2];
+            command.Parameters.Add(table);
             return command.ExecuteReader();
         }
 

@@ -25,6 +25,8 @@ namespace Backend.Tests
 				conn.Open();
 				foreach (string sql in new[] { "CREATE TABLE tenant (id INTEGER PRIMARY KEY, name VARCHAR(40) NOT NULL)",
 						"CREATE TABLE rental (id INTEGER PRIMARY KEY, tenant_id INTEGER NOT NULL, FOREIGN KEY (tenant_id) REFERENCES tenant (id))",
+						"CREATE TABLE unit (building INTEGER, floor INTEGER, PRIMARY KEY (building, floor))",
+						"CREATE TABLE lease (id INTEGER PRIMARY KEY, building INTEGER, floor INTEGER, FOREIGN KEY (building, floor) REFERENCES unit (building, floor))",
 						"INSERT INTO tenant VALUES (1, 'Ada')" })
 					new ULCommand(sql, conn).ExecuteNonQuery();
 			}
@@ -74,12 +76,16 @@ namespace Backend.Tests
 				}
 				return table;
 			}
-			Assert.Equal(new object[] { "tenant", "rental" }, Array.ConvertAll(Read("Table", null, null).Select(), r => r["Name"]));
+			Assert.Equal(new object[] { "tenant", "rental", "unit", "lease" }, Array.ConvertAll(Read("Table", null, null).Select(), r => r["Name"]));
 			DataTable columns = Read("TableColumn", null, null, "tenant");
 			Assert.Equal(("name", "VarChar", 40, false), ((string)columns.Rows[1]["Name"], (string)columns.Rows[1]["DataTypeName"], (int)columns.Rows[1]["ColumnSize"], (bool)columns.Rows[1]["Nullable"]));
 			Assert.Equal("tenant_Primary_key", Read("TableUniqueKey", null, null, "tenant").Rows[0]["Name"]);
 			DataTable fk = Read("TableForeignKeyColumn", null, null, "rental");
 			Assert.Equal(("FK_rental_tenant", "tenant_id", "id"), ((string)fk.Rows[0]["TableForeignKey"], (string)fk.Rows[0]["Name"], (string)fk.Rows[0]["ReferencedColumn"]));
+			// Keys of two columns: one row each, the table's own foreign key alone, its columns paired by position.
+			Assert.Single(Read("TableUniqueKey", null, null, "unit").Rows);
+			Assert.Equal(new object[] { "FK_lease_unit" }, Array.ConvertAll(Read("TableForeignKey", null, null, "lease").Select(), r => r["Name"]));
+			Assert.Equal(new[] { "building=building 1", "floor=floor 2" }, Array.ConvertAll(Read("TableForeignKeyColumn", null, null, "lease").Select(), r => r["Name"] + "=" + r["ReferencedColumn"] + " " + r["Ordinal"]));
 			var converter = (DataObjectIdentifierConverter)support.GetService(typeof(DataObjectIdentifierConverter));
 			Assert.Equal("\"tenant\".\"name\"", converter.ConvertToString("TableColumn", new object[] { null, null, "tenant", "name" }));
 			support.Close();

@@ -756,10 +756,11 @@ static const char *const catalog_sql =
 	" p.object_id, coalesce((SELECT k.seq + 1 FROM pragma_index_list(f.\"table\") k WHERE k.origin = 'pk'), 0)"
 	" FROM SYSTABLE t, pragma_foreign_key_list(t.table_name) f, SYSTABLE p WHERE f.seq = 0 AND p.table_name = f.\"table\" COLLATE NOCASE) LIMIT -1;"
 	"CREATE TEMP VIEW SYSIXCOL AS SELECT * FROM ("
-	" SELECT t.object_id AS table_id, i.seq + 1 AS index_id, x.cid + 1 AS column_id, CASE WHEN x.\"desc\" THEN 'D' ELSE 'A' END AS \"order\""
+	" SELECT t.object_id AS table_id, i.seq + 1 AS index_id, x.seqno AS sequence, x.cid + 1 AS column_id, CASE WHEN x.\"desc\" THEN 'D' ELSE 'A' END AS \"order\""
 	" FROM SYSTABLE t, pragma_index_list(t.table_name) i, pragma_index_xinfo(i.name) x WHERE x.key = 1"
-	" UNION ALL SELECT r.table_id, 0, r.cid + 1, 'A' FROM ulrowidpk r"
-	" UNION ALL SELECT t.object_id, 1000 + f.id, c.cid + 1, 'A'"
+	" UNION ALL SELECT r.table_id, 0, 0, r.cid + 1, 'A' FROM ulrowidpk r"
+	" UNION ALL SELECT t.object_id, 1000 + f.id, coalesce((SELECT k.seqno FROM pragma_index_list(f.\"table\") p, pragma_index_xinfo(p.name) k"
+	" WHERE p.origin = 'pk' AND k.key = 1 AND k.name = f.\"to\" COLLATE NOCASE), f.seq), c.cid + 1, 'A'"
 	" FROM SYSTABLE t, pragma_foreign_key_list(t.table_name) f, pragma_table_info(t.table_name) c WHERE c.name = f.\"from\") LIMIT -1;";
 
 static void conn_register(ul_conn *c)
