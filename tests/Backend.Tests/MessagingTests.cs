@@ -70,6 +70,9 @@ namespace Backend.Tests
 			mgr.Open(AcknowledgementMode.EXPLICIT_ACKNOWLEDGEMENT);
 			QATextMessage put = Text(mgr, "two pears", "Ada");
 			put.SetIntProperty("amount", 12);
+			// A byte keeps its bits: the wider getters read it signed, as SetProperty stores it.
+			put.SetByteProperty("size", 200);
+			Assert.Equal((200, -56), (put.GetByteProperty("size"), put.GetIntProperty("size")));
 			put.Priority = 7;
 			mgr.PutMessage(queue, put);
 
@@ -78,6 +81,7 @@ namespace Backend.Tests
 			Assert.Equal(("two pears", "Ada", 12, 7), (got.Text, got.GetStringProperty("customer"), got.GetIntProperty("amount"), got.Priority));
 			Assert.Equal("backend\\" + queue, got.Address);
 			Assert.Equal("backend", got.GetStringProperty("ias_Originator"));
+			Assert.Equal(200, got.GetByteProperty("size"));
 			mgr.Acknowledge(got);
 			Assert.Null(mgr.GetMessageNoWait(queue));
 

@@ -256,9 +256,9 @@ namespace iAnywhere.QAnywhere.ClientImpl
             byte result;
 			switch (GetPropertyType(propName)) {
             case PropertyType.BYTE :
-                // Unboxing needs the exact stored type. A value stored through SetProperty or
-                // SetSbyteProperty is an sbyte and cannot be unboxed as byte.
-                result = (byte)props[propName];
+                // BYTE values are stored as sbyte; the unchecked cast gives back the byte's bit
+                // pattern, so -56 reads as 200.
+                result = unchecked((byte)(sbyte)props[propName]);
                 break;
             case PropertyType.STRING :
                 try {
@@ -596,7 +596,8 @@ namespace iAnywhere.QAnywhere.ClientImpl
 		public void SetByteProperty(string propName, byte val)
 		{
 		    ValidatePropertyName(propName, ErrorCodes.SET_PROP);
-            props[propName] = val;
+            // Stored as an sbyte with the same bits, as SetProperty stores a byte.
+            props[propName] = unchecked((sbyte)val);
 		}
 
 		public void SetShortProperty(string propName, short val)
