@@ -433,14 +433,15 @@ namespace iAnywhere.Data.UltraLite {
 
 	    /// <summary>
 	    /// The check runs once per source row, before that row is sent. A single slow insert is
-	    /// therefore never interrupted, and the overrun is seen at the next row.
+	    /// therefore never interrupted, and the overrun is seen at the next row. A timeout of 0 is
+	    /// no limit.
 	    /// </summary>
 	    void CheckBulkCopyRunTime(DateTime start)
 		{
 			DateTime now = DateTime.Now;
 			TimeSpan span = now - start;
 
-			if (span.TotalSeconds > _bulkCopyTimeout)
+			if (_bulkCopyTimeout != 0 && span.TotalSeconds > _bulkCopyTimeout)
 				throw new System.Exception(ULRes.GetString(ULResID.IDS_AMP_BULKCOPY_TIMEOUT));
 		}
 

@@ -176,7 +176,8 @@ namespace Backend.Tests
 			{
 				void Copy(ULBulkCopyOptions options, ULTransaction transaction)
 				{
-					using (var bulk = new ULBulkCopy(conn, options, transaction) { DestinationTableName = "tenant" })
+					// A timeout of 0 is no limit.
+					using (var bulk = new ULBulkCopy(conn, options, transaction) { DestinationTableName = "tenant", BulkCopyTimeout = 0 })
 					{
 						bulk.ColumnMappings.Add(new ULBulkCopyColumnMapping("who", "name"));
 						bulk.WriteToServer(source, DataRowState.Added);
